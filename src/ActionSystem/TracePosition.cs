@@ -1,0 +1,29 @@
+using UnityEngine;
+using static Easing;
+
+namespace ActionSystem {
+    public class TracePosition : TargetedAction {
+        GameObject traceTarget;
+        float lerpSpeed;
+        Vector3 offset;
+
+        public TracePosition(GameObject parent, GameObject target, float lerpSpeed, float dur, float delay = 0, ActionGroup group = ActionGroup.NoGroup, bool isBlock = false, EaseType easeType = EaseType.Linear)
+        : base(dur, delay, group, isBlock, easeType, target) {
+            this.traceTarget = parent;
+            this.lerpSpeed = lerpSpeed;
+        }
+
+        public override void Start() {
+            base.Start();
+            // The offset is captured at Start and kept for the whole action.
+            offset = traceTarget.transform.position - target.transform.position;
+        }
+
+        public override bool Execute(float dt) {
+            // dt is the lerp factor, so each frame closes that fraction of the gap. For example,
+            // dt 0.016 closes 1.6%.
+            target.transform.position = Vector3.Lerp(target.transform.position, traceTarget.transform.position + offset, dt);
+            return IsDone;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+using static Easing;
+
+namespace ActionSystem {
+    public class TraceRotation : TargetedAction {
+        GameObject traceTarget;
+        float lerpSpeed;
+        Vector3 offset;
+
+        public TraceRotation(GameObject parent, GameObject target, float lerpSpeed, float dur, float delay = 0, ActionGroup group = ActionGroup.NoGroup, bool isBlock = false, EaseType easeType = EaseType.Linear)
+        : base(dur, delay, group, isBlock, easeType, target) {
+            this.traceTarget = parent;
+            this.lerpSpeed = lerpSpeed;
+        }
+
+        public override void Start() {
+            base.Start();
+            // The offset is taken between world Euler angles at Start.
+            offset = traceTarget.transform.rotation.eulerAngles - target.transform.rotation.eulerAngles;
+        }
+
+        public override bool Execute(float dt) {
+            // The Euler values are lerped by dt each frame, so angles near the 0/360 wrap can
+            // swing the long way.
+            Vector3 euler = Vector3.Lerp(target.transform.rotation.eulerAngles, traceTarget.transform.rotation.eulerAngles + offset, dt);
+            target.transform.rotation = Quaternion.Euler(euler);
+            return IsDone;
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class MainMenuMusicController : MonoBehaviour
+{
+    AudioSource src;
+
+    void Start()
+    {
+        src = GetComponent<AudioSource>();
+    }
+
+    /// <summary>
+    /// Pause keeps the playback position, so regaining focus resumes the track.
+    /// </summary>
+    void OnApplicationFocus(bool focus)
+    {
+        if(focus)
+            src.Play();
+        else
+            src.Pause();
+    }
+}
