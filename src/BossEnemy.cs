@@ -119,8 +119,8 @@ public class BossEnemy : Enemy
             float rotationTime = 0.4f; 
             actionList.Add(new ActionSystem.PlayAttackTell(this, tellTime, rotationTime - tellTime, ActionSystem.ActionGroup.AttackAnimation));
             actionList.Add(new ActionSystem.ShowFor(spinNotifier.gameObject, rotationTime + 0.1f));
-            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnLightColor, MasterAI.EnemyWarnHardColor, 0, 1, SetSpinWarnColor, rotationTime - tellTime, when: Easing.EaseType.Sin));
-            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnLightColor, Color.white, 0.75f, 0.75f, SetSpinWarnColor, 0.01f, rotationTime - tellTime, when: Easing.EaseType.Sin));
+            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnLightColor, MasterAI.EnemyWarnHardColor, 0, 1, SetSpinWarnColor, rotationTime - tellTime, easeType: Easing.EaseType.Sin));
+            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnLightColor, Color.white, 0.75f, 0.75f, SetSpinWarnColor, 0.01f, rotationTime - tellTime, easeType: Easing.EaseType.Sin));
             actionList.Add(
                 new ActionSystem.RotateNoLerp(
                     transform.rotation.eulerAngles + new Vector3(0, angleRotation, 0),
@@ -225,8 +225,8 @@ public class BossEnemy : Enemy
             // Landing warning spans the second half of the flight.
             float landTime = fly_time / 2;
             actionList.Add(new ActionSystem.ShowFor(landSignifier.gameObject, landTime + 0.1f));
-            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnLightColor, MasterAI.EnemyWarnHardColor, 0, 1, SetLandWarnColor, landTime, when: Easing.EaseType.Sin));
-            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnHardColor, Color.white, 0.75f, 0.75f, SetLandWarnColor, 0.01f, landTime, when: Easing.EaseType.Sin));
+            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnLightColor, MasterAI.EnemyWarnHardColor, 0, 1, SetLandWarnColor, landTime, easeType: Easing.EaseType.Sin));
+            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnHardColor, Color.white, 0.75f, 0.75f, SetLandWarnColor, 0.01f, landTime, easeType: Easing.EaseType.Sin));
         }
         // Quadratic Bezier through start, top, end; e.g. at parameter 0.5 the boss is halfway
         // between the two midpoints, 5 units above the start-end midpoint.
@@ -293,7 +293,7 @@ public class BossEnemy : Enemy
             actionList.Add(new ActionSystem.PlayAttackTell(this, tellTime, attackPerpPos - tellTime, ActionSystem.ActionGroup.AttackAnimation)); //attack tell
             
             actionList.Add(new ActionSystem.ShowFor(lungeNotifier.gameObject, attackPerpPos + 0.2f));
-            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnLightColor, MasterAI.EnemyWarnHardColor, 0, 1, SetSpinWarnColor, 0.5f, 0.0f, when: Easing.EaseType.Sin));
+            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnLightColor, MasterAI.EnemyWarnHardColor, 0, 1, SetSpinWarnColor, 0.5f, 0.0f, easeType: Easing.EaseType.Sin));
 
             actionList.Add(new ActionSystem.MoveForward(
                     moveForce,
@@ -346,8 +346,8 @@ public class BossEnemy : Enemy
             actionList.Add(new ActionSystem.PlayAttackTell(this, tellTime, rotationTime - tellTime, ActionSystem.ActionGroup.AttackAnimation));
             // Notifier stays up 2.1 s to cover the wind-up plus three spins.
             actionList.Add(new ActionSystem.ShowFor(spinNotifier.gameObject, rotationTime + 1.7f));
-            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnLightColor, MasterAI.EnemyWarnHardColor, 0, 1, SetSpinWarnColor, rotationTime - tellTime, when: Easing.EaseType.Sin));
-            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnLightColor, Color.white, 0.75f, 0.75f, SetSpinWarnColor, 0.01f, rotationTime - tellTime, when: Easing.EaseType.Sin));
+            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnLightColor, MasterAI.EnemyWarnHardColor, 0, 1, SetSpinWarnColor, rotationTime - tellTime, easeType: Easing.EaseType.Sin));
+            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnLightColor, Color.white, 0.75f, 0.75f, SetSpinWarnColor, 0.01f, rotationTime - tellTime, easeType: Easing.EaseType.Sin));
             actionList.Add(
                 new ActionSystem.RotateNoLerp(
                     transform.rotation.eulerAngles + new Vector3(0, angleRotation, 0),
@@ -649,7 +649,7 @@ public class BossEnemy : Enemy
 public class StopImmune : ActionSystem.Action
 {
     private GameObject target;
-    public StopImmune(GameObject tar,float duration, ActionGroup group, bool isBlocking) : base(duration, 0, group, isBlocking)
+    public StopImmune(GameObject tar,float duration, ActionSystem.ActionGroup group, bool isBlocking) : base(duration, 0, group, isBlocking)
     {
         target = tar;
     }

@@ -3,7 +3,6 @@ using TMPro;
 using ActionSystem;
 using UnityEngine;
 using UnityEngine.UI;
-using SAM;
 
 /// <summary>
 /// The fill for the current rank runs from 0 to MaxValue, where MaxValue is the gap to the next

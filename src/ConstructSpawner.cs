@@ -1,4 +1,4 @@
-using PlayerController;
+using static PlayerController;
 using System;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -210,7 +210,7 @@ public class ConstructSpawner : PlayerAbility
         {
             // The hammer follows the player only in swarm mode, and in solo mode it stays where it
             // was spawned.
-            if (PlayerController.PlayerController.Instance.ActiveControl == ControlType.Swarm)
+            if (PlayerController.Instance.ActiveControl == ControlType.Swarm)
             {
                 savedConstruct.transform.SetParent(pRef.transform);
             }
@@ -325,7 +325,7 @@ public class ConstructSpawner : PlayerAbility
         {
 
             // Scissors are parented in solo mode, which is the opposite of the hammer.
-            if (PlayerController.PlayerController.Instance.ActiveControl == ControlType.Solo)
+            if (PlayerController.Instance.ActiveControl == ControlType.Solo)
             {
                 savedConstruct.transform.SetParent(pRef.transform);
             }

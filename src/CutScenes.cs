@@ -1,7 +1,6 @@
 using UnityEngine;
 using Cinemachine;
 using AI.Flocking;
-using SAM;
 using UnityEngine.Audio;
 using System.Collections;
 using System.Collections.Generic;

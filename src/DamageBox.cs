@@ -131,7 +131,7 @@ public class DamageBox : MonoBehaviour
                         CameraEffects.Instance.Cinecamerashake(0.2f, 3.5f, 0.2f);
 
                     }
-                    else if (PlayerController.PlayerController.Instance.GetControlType() == PlayerController.ControlType.Swarm)
+                    else if (PlayerController.Instance.GetControlType() == PlayerController.ControlType.Swarm)
                     {
                         CameraEffects.Instance.Cinecamerashake(0.2f, 4.5f, 0.2f);
                     }
@@ -149,7 +149,7 @@ public class DamageBox : MonoBehaviour
                         CameraEffects.Instance.Cinecamerashake(0.05f, 3.5f, 0.2f);
 
                     }
-                    else if (PlayerController.PlayerController.Instance.GetControlType() == PlayerController.ControlType.Swarm)
+                    else if (PlayerController.Instance.GetControlType() == PlayerController.ControlType.Swarm)
                     {
                         CameraEffects.Instance.Cinecamerashake(0.05f, 3.5f, 0.2f);
                     }

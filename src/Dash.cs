@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using PlayerController;
+using static PlayerController;
 
 public class Dash : PlayerAbility
 {
@@ -67,7 +67,7 @@ public class Dash : PlayerAbility
             pDir = pRef.transform.forward;
         }
 
-        PlayerController.PlayerController pc = PlayerController.PlayerController.Instance;
+        PlayerController pc = PlayerController.Instance;
         List<(PlayerController.ControlType, string)> ability_names = new();
         ability_names.Add((ct, "attack"));
         ability_names.Add((ct, "mode_swap"));

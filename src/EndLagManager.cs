@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using UnityEngine;
-using PlayerController;
+using static PlayerController;
 
 
 public class EndLagManager : MonoBehaviour
 {
     private bool isInEndLag = false;
     private float endLagTimer = 0f;
-    private PlayerController.PlayerController playerController;
+    private PlayerController playerController;
     private Dictionary<string, float> constructEndLagDurations = new Dictionary<string, float>();
 
     // starts the end lag period for one of our constructs
@@ -20,7 +20,7 @@ public class EndLagManager : MonoBehaviour
 
     private void Start()
     {
-        playerController = PlayerController.PlayerController.Instance;
+        playerController = PlayerController.Instance;
     }
 
     // Update is called once per frame

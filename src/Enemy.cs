@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-using Easing;
+using static Easing;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
 // the structure is very similiar so the handling of enemy behaviors in this script is designed to be flexible

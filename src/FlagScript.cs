@@ -1,7 +1,7 @@
 using UnityEngine;
 using KrillInput = UnityEngine.InputSystem.InputAction.CallbackContext;
 using ActionSystem;
-using Easing;
+using static Easing;
 
 /// <summary>
 /// While an attack plays, the flag is parented to the attack point. Afterwards it rotates and moves

@@ -1,5 +1,5 @@
 using ActionSystem;
-using Easing;
+using static Easing;
 using UnityEngine;
 
 /// <summary>

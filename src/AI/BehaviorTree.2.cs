@@ -7,7 +7,7 @@ namespace AI
 	/// call.
 	/// </summary>
 	[System.Serializable]
-	public class BehaviorTree
+	public partial class BehaviorTree
 	{
 		[SerializeField]
 		TreeNode root;

@@ -35,7 +35,7 @@ namespace AI
                 {
                     // While targeting is still searching, the child is not started, so the same
                     // query repeats on the next tick.
-                    case MasterAI.TargetingState.Searching:
+                    case MasterAI.TargetingState.Waiting:
                         return NodeState.Working;
                     case MasterAI.TargetingState.Finished:
                         children[0].Start();

@@ -9,7 +9,7 @@ namespace ActionSystem
     /// </summary>
     public class AudioAttackAction : Action
     {
-        public AudioAttackAction(float duration, ActionGroup group, bool isBlocking) :
+        public AudioAttackAction(float duration, ActionGroup group = ActionGroup.NoGroup, bool isBlocking = false) :
             base(0, duration, group, isBlocking)
         {
         }

@@ -6,7 +6,7 @@ namespace ActionSystem
 {
     public class AudioDamageAction : Action
     {
-        public AudioDamageAction(float duration, ActionGroup group, bool isBlocking) :
+        public AudioDamageAction(float duration, ActionGroup group = ActionGroup.NoGroup, bool isBlocking = false) :
             base(0, duration, group, isBlocking)
         {
             // Counted at construction rather than Start, so the count rises before the delay

@@ -3,7 +3,7 @@ using static Easing;
 
 namespace ActionSystem {
     public class AudioDeathAction : Action {
-        public AudioDeathAction(float duration, ActionGroup group, bool isBlocking) :
+        public AudioDeathAction(float duration, ActionGroup group = ActionGroup.NoGroup, bool isBlocking = false) :
             base(0, duration, group, isBlocking) {
         }
 

@@ -19,7 +19,7 @@ namespace ActionSystem {
             useCurrent = false;
         }
 
-        public RotateNoLerp(Vector3 targetRotation, GameObject target, float dur, float delay, ActionGroup group, bool isBlock, EaseType easeType)
+        public RotateNoLerp(Vector3 targetRotation, GameObject target, float dur, float delay = 0, ActionGroup group = ActionGroup.NoGroup, bool isBlock = false, EaseType easeType = EaseType.Linear)
         : base(dur, delay, group, isBlock, easeType, target) {
             end = targetRotation;
             start = target.transform.rotation.eulerAngles;

@@ -1,0 +1,82 @@
+// Stand-in for the legacy UnityEngine.Input, KeyCode, Cursor and CursorLockMode (UnityEngine.InputLegacyModule, CoreModule).
+
+namespace UnityEngine
+{
+    public static class Input
+    {
+        // True during the frame the host pressed that key.
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return InputSystem.InputRuntime.IsKeyDown(key);
+        }
+
+        // True during a frame in which any key or button was pressed.
+        public static bool anyKeyDown
+        {
+            get { return InputSystem.InputRuntime.anyKeyDown; }
+        }
+    }
+
+    public enum KeyCode
+    {
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        Minus = 45,
+        Alpha0 = 48,
+        Alpha1 = 49,
+        Alpha2 = 50,
+        Alpha3 = 51,
+        Alpha4 = 52,
+        Alpha5 = 53,
+        Alpha6 = 54,
+        Alpha7 = 55,
+        Alpha8 = 56,
+        Alpha9 = 57,
+        Equals = 61,
+        BackQuote = 96,
+        A = 97,
+        B = 98,
+        C = 99,
+        D = 100,
+        E = 101,
+        F = 102,
+        G = 103,
+        H = 104,
+        I = 105,
+        J = 106,
+        K = 107,
+        L = 108,
+        M = 109,
+        N = 110,
+        O = 111,
+        P = 112,
+        Q = 113,
+        R = 114,
+        S = 115,
+        T = 116,
+        U = 117,
+        V = 118,
+        W = 119,
+        X = 120,
+        Y = 121,
+        Z = 122,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
+    }
+
+    public static class Cursor
+    {
+        public static CursorLockMode lockState { get; set; } = CursorLockMode.None;
+
+        public static bool visible { get; set; } = true;
+    }
+
+    public enum CursorLockMode
+    {
+        None = 0,
+        Locked = 1,
+    }
+}
