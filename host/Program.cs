@@ -1,8 +1,147 @@
-// The start: a console host that does the part Unity's player does for the game's scripts.
+// The start: a console host doing the Unity player's part. It boots the game at the splash scene,
+// then runs one command a line from standard input and prints a status line after each.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
 public static class Program
 {
+    const float Frame = 1f / 60f;
+
     public static int Main(string[] args)
     {
+        Game.Boot();
+        Console.WriteLine(Status());
+        string line;
+        while ((line = Console.In.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            string reply = Run(line);
+            if (reply != null) Console.WriteLine(reply);
+            if (EngineHost.QuitRequested || line == "quit")
+            {
+                EngineHost.Quit();
+                Console.WriteLine("quit");
+                return 0;
+            }
+            Console.WriteLine(Status());
+        }
+        EngineHost.Quit();
         return 0;
+    }
+
+    public static void Wait(float seconds)
+    {
+        int frames = Math.Max(1, (int)Math.Round(seconds / Frame));
+        for (int i = 0; i < frames && !EngineHost.QuitRequested; i++) EngineHost.Step(Frame);
+    }
+
+    // Runs one command; returns what it prints besides the status line (or null).
+    public static string Run(string line)
+    {
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        string rest = line.Substring(words[0].Length).Trim();
+        switch (words[0])
+        {
+            case "wait":
+                Wait(float.Parse(rest, CultureInfo.InvariantCulture));
+                return null;
+            case "hold":
+                EngineHost.Hold(rest);
+                Wait(Frame);
+                return null;
+            case "release":
+                EngineHost.Release(rest);
+                Wait(Frame);
+                return null;
+            case "move":
+                EngineHost.Move(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+                Wait(Frame);
+                return null;
+            case "click":
+                if (!Scenes.Buttons.TryGetValue(rest, out var button) || !button.button || !button.button.activeInHierarchy)
+                {
+                    return "no button '" + rest + "' on the screen";
+                }
+                button.onClick();
+                Wait(Frame);
+                return null;
+            case "key":
+                if (!Enum.TryParse(rest, true, out KeyCode key)) return "unknown key '" + rest + "'";
+                EngineHost.Key(key);
+                Wait(Frame);
+                return null;
+            case "show":
+                return Show();
+            case "quit":
+                return null;
+            default:
+                if (words.Length > 1) return "unknown command '" + line + "'";
+                EngineHost.Press(words[0]);
+                Wait(2 * Frame);
+                return null;
+        }
+    }
+
+    static string F(float v)
+    {
+        return v.ToString("0.##", CultureInfo.InvariantCulture);
+    }
+
+    public static string Status()
+    {
+        var s = new StringBuilder();
+        s.Append("scenes: ").Append(string.Join(", ", EngineHost.LoadedScenes));
+        PlayerController pc = UnityEngine.Object.FindObjectOfType<PlayerController>();
+        if (pc) s.Append(" | control: ").Append(pc.ActiveControl);
+        s.Append(" | time scale: ").Append(F(Time.timeScale));
+        Player player = UnityEngine.Object.FindObjectOfType<Player>();
+        if (player)
+        {
+            Vector3 p = player.transform.position;
+            s.Append(" | player: health ").Append(F(player.health)).Append('/').Append(F(player.healthMax))
+                .Append(" krill ").Append(F(player.krill)).Append('/').Append(F(player.krillMax))
+                .Append(' ').Append(pc ? pc.GetControlType().ToString() : "?")
+                .Append(player.dead ? " dead" : "").Append(player.overkrill ? " overkrill" : "")
+                .Append(" at (").Append(F(p.x)).Append(", ").Append(F(p.y)).Append(", ").Append(F(p.z)).Append(')');
+        }
+        Enemy[] enemies = UnityEngine.Object.FindObjectsOfType<Enemy>();
+        if (enemies.Length > 0)
+        {
+            s.Append(" | enemies: ").Append(string.Join(", ", enemies.Select(e => e.name + " " + F(e.health))));
+        }
+        return s.ToString();
+    }
+
+    static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.gameObject.name : PathOf(t.parent) + "/" + t.gameObject.name;
+    }
+
+    // The screen as text: the UI's texts and bars, then the world's root objects.
+    public static string Show()
+    {
+        var s = new StringBuilder("-- screen --\n");
+        foreach (GameObject go in EngineHost.Objects.Where(o => o.activeInHierarchy))
+        {
+            TMP_Text text = go.GetComponent<TMP_Text>();
+            Image image = go.GetComponent<Image>();
+            if (text && text.enabled && !string.IsNullOrEmpty(text.text)) s.Append(PathOf(go.transform)).Append(": \"").Append(text.text).Append("\"\n");
+            else if (image && image.enabled && image.fillAmount < 1f) s.Append(PathOf(go.transform)).Append(": bar ").Append(F(image.fillAmount)).Append('\n');
+        }
+        s.Append("-- world --\n");
+        foreach (GameObject go in EngineHost.Objects.Where(o => o.activeInHierarchy && o.transform.parent == null && !(o.transform is RectTransform)))
+        {
+            Vector3 p = go.transform.position;
+            s.Append(go.name).Append(" (").Append(F(p.x)).Append(", ").Append(F(p.y)).Append(", ").Append(F(p.z)).Append(")\n");
+        }
+        return s.ToString().TrimEnd();
     }
 }
