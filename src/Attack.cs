@@ -66,11 +66,12 @@ public class Attack : PlayerAbility
         if (c == PlayerController.ControlType.Solo) attackFunc = SoloAttack;
         else attackFunc = SwarmAttack;
 
-        // Dodging cancels any swing still in progress; OnDestroy removes this callback again.
+        // Dodging cancels any swing still in progress; Destroy removes this callback again.
         PlayerController.Instance.AddCallback(c, PlayerController.ActionType.done, "dodge", Cancel);
     }
-    public void OnDestroy()
+    public override void Destroy()
     {
+        base.Destroy();
         PlayerController.Instance.RemoveCallback(ct, PlayerController.ActionType.done, "dodge", Cancel);
     }
 

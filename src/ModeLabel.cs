@@ -10,9 +10,9 @@ public class ModeLabel : MonoBehaviour {
 
     void Start() {
         text = this.gameObject.GetComponent<TMP_Text>();
-        // Starts at swarm, so the first swap shows Solo; the label only tracks swaps by counting
-        // them.
-        mode = 1;
+        // Play starts in Solo, so the first swap shows Swarm; the label only tracks swaps by
+        // counting them.
+        mode = 0;
         pc = PlayerController.Instance;
         pc.AddCallback(PlayerController.ControlType.Game, PlayerController.ActionType.done, "mode_swap", OnModeChange);
         player = FindObjectOfType<Player>();

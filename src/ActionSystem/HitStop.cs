@@ -21,6 +21,9 @@ namespace ActionSystem {
 			base.Start();
 			// Registered with HitstopManager. End and Cancel both remove it.
 			HitstopManager.instance.AddHitstop(this);
+			if (hittable != null) {
+				hittable.ApplyHitstop(hitstopWeight);
+			}
 		}
 
 		public override bool Execute(float dt) {
