@@ -513,7 +513,7 @@ namespace UnityEngine
             RunPhase("LateUpdate");
             InputSystem.InputRuntime.EndFrame();
             ProcessDestroyQueue();
-            SceneManagement.SceneManager.ProcessSingleLoad();
+            if (SceneManagement.SceneManager.ProcessSingleLoad()) ProcessDestroyQueue();
             inFrame = false;
         }
 

@@ -106,12 +106,14 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        internal static void ProcessSingleLoad()
+        // Objects the new scene destroys in Awake go at once, as they would at the end of the load's frame.
+        internal static bool ProcessSingleLoad()
         {
-            if (pendingSingle == null) return;
+            if (pendingSingle == null) return false;
             string name = pendingSingle;
             pendingSingle = null;
             LoadSingleNow(name);
+            return true;
         }
 
         internal static void ProcessAdditiveLoads()
