@@ -161,7 +161,8 @@ public static class PlayerRig
 
     static GameObject Hud()
     {
-        GameObject hud = Build.Ui("Player HUD", null);
+        GameObject hud = Build.Ui("Player HUD", null, typeof(CanvasGroup), typeof(AdjustGameHUD));
+        Build.Add<CutSceneUI>(Build.Ui("Cutscene UI", null), ("uiBlock", hud));
 
         // Health: the front fill drops at once, the delayed one eases after it.
         GameObject health = Build.Ui("Health Bar Background", hud, typeof(Image));

@@ -73,6 +73,21 @@ public static class Program
                 button.onClick();
                 Wait(Frame);
                 return null;
+            case "slide":
+                int cut = rest.LastIndexOf(' ');
+                string name = cut < 0 ? rest : rest.Substring(0, cut);
+                if (cut < 0 || !Scenes.Buttons.TryGetValue(name, out var slider) || !slider.button || !slider.button.activeInHierarchy || !slider.button.GetComponent<Slider>())
+                {
+                    return "no slider '" + name + "' on the screen";
+                }
+                slider.button.GetComponent<Slider>().value = float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture);
+                slider.onClick();
+                Wait(Frame);
+                return null;
+            case "focus":
+                EngineHost.Focus(rest != "off");
+                Wait(Frame);
+                return null;
             case "key":
                 if (!Enum.TryParse(rest, true, out KeyCode key)) return "unknown key '" + rest + "'";
                 EngineHost.Key(key);
@@ -84,7 +99,9 @@ public static class Program
                 return null;
             default:
                 if (words.Length > 1) return "unknown command '" + line + "'";
-                EngineHost.Press(words[0]);
+                // The pause key is the Start button, which the Menu map reads as back (PauseSystem.HandleBack).
+                PlayerController pc = UnityEngine.Object.FindObjectOfType<PlayerController>();
+                EngineHost.Press(words[0] == "pause" && pc && pc.ActiveControl == PlayerController.ControlType.Menu ? "back" : words[0]);
                 Wait(2 * Frame);
                 return null;
         }

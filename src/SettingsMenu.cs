@@ -100,6 +100,7 @@ public class SettingsMenu : MonoBehaviour
 
     private void OnDisable()
     {
+        PlayerController.Instance.SetActiveControlMode(lastControl);
     }
 
     public void ResLButton()
