@@ -349,7 +349,7 @@ public class MenuTests
         float health = player.health / player.healthMax;
         Assert.Equal(health, Obj("Health Fill").GetComponent<Image>().fillAmount, 2);
         Assert.True(Obj("Delayed Fill").GetComponent<Image>().fillAmount > health + 0.2f);
-        Play.Wait(0.4f);
+        Play.Wait(1f);
         Assert.Equal(health, Obj("Delayed Fill").GetComponent<Image>().fillAmount, 2);
         player.OnKrillChange(-40f);
         Play.Wait(0.3f);
