@@ -43,7 +43,10 @@ public class FillWithKrill : MonoBehaviour
     void Update()
 	{
 		if (Input.GetKeyDown(KeyCode.BackQuote))
-			Destroy(this.gameObject);
+		{
+			DestroyConstruct();
+			return;
+		}
 
 		if (krillComputeShader == null)
 			return;

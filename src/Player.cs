@@ -383,8 +383,8 @@ public class Player : MonoBehaviour, IHittable
 
 		// TELEMETRY
 		TelemetrySystem.instance.CreateDataPointInt("Player Death Count", "", "");
-		TelemetrySystem.instance.CreateDataPointTimer("Amount of Time In Swarm Mode", true, "", "");
-		TelemetrySystem.instance.CreateDataPointTimer("Amount of Time In Solo Mode", false, "", "");
+		TelemetrySystem.instance.CreateDataPointTimer("Amount of Time In Swarm Mode", false, "", "");
+		TelemetrySystem.instance.CreateDataPointTimer("Amount of Time In Solo Mode", true, "", "");
 
 		// Damage dealt by Enemy
 		TelemetrySystem.instance.CreateDataPointFloat("Damage Dealt By Basic Enemy", "Damage Dealt By Enemies", "");
@@ -1152,12 +1152,12 @@ public class Player : MonoBehaviour, IHittable
 		if (mode == PlayerController.ControlType.Swarm)
 		{
 			if (TelemetrySystem.instance != null)
-				TelemetrySystem.instance.IncrementDataPointFloat("Total Damage Dealt By Player in Swarm", data.damage);
+				TelemetrySystem.instance.IncrementDataPointFloat("Damage Dealt By Player in Swarm Mode", data.damage);
 		}
 		else if (mode == PlayerController.ControlType.Solo)
 		{
 			if (TelemetrySystem.instance != null)
-				TelemetrySystem.instance.IncrementDataPointFloat("Total Damage Dealt By Player In Solo", data.damage);
+				TelemetrySystem.instance.IncrementDataPointFloat("Damage Dealt By Player in Solo Mode", data.damage);
 		}
 	}
 

@@ -12,11 +12,12 @@ namespace ActionSystem
         public AudioAttackAction(float duration, ActionGroup group = ActionGroup.NoGroup, bool isBlocking = false) :
             base(0, duration, group, isBlocking)
         {
+            // Counted at construction, so the count is up while the delay runs.
+            AudioManager.Instance.AddAttacksPlaying(1);
         }
 
         public override void Start() { 
             base.Start();
-            AudioManager.Instance.AddAttacksPlaying(1);
         }
 
         public override bool Execute(float dt)
@@ -26,7 +27,7 @@ namespace ActionSystem
 
         public override void End()
         {
-            // The decrement pairs with the increment in Start. An action that starts but never
+            // The decrement pairs with the increment in the constructor. An action that never
             // reaches End leaves the count raised.
             AudioManager.Instance.AddAttacksPlaying(-1);
             base.End();
