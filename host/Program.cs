@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Program
@@ -70,11 +71,14 @@ public static class Program
                 {
                     return "no button '" + rest + "' on the screen";
                 }
+                // As the EventSystem does: the click reaches every IPointerClickHandler on the button.
+                EventSystem.Send<IPointerClickHandler>(button.button, h => h.OnPointerClick(new PointerEventData(EventSystem.current)));
                 button.onClick();
                 Wait(Frame);
                 return null;
             case "key":
-                if (!Enum.TryParse(rest, true, out KeyCode key)) return "unknown key '" + rest + "'";
+                // Input System key names (Digit0) name the same keys as KeyCode's (Alpha0).
+                if (!Enum.TryParse(rest.Replace("Digit", "Alpha"), true, out KeyCode key)) return "unknown key '" + rest + "'";
                 EngineHost.Key(key);
                 Wait(Frame);
                 return null;

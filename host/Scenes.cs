@@ -87,6 +87,7 @@ public static class Scenes
         GameObject mainMenu = Build.Ui("Main Menu", holder);
         MainMenuController menu = Build.Add<MainMenuController>(mainMenu, ("startGroup", LevelGroup));
         GameObject play = Button("Play", mainMenu, menu.PlayGame);
+        Systems.UiSounds(play);
         Button("Quit", mainMenu, menu.QuitGame);
 
         GameObject pauseMenu = Build.Ui("Pause Menu", holder);
