@@ -13,10 +13,12 @@ public static class LevelScene
         Make.Add<GroundProperties>(ground, ("SwimHeight", 1.5f));
 
         Make.Obj("Level1", null, typeof(Level1));
+        Systems.DebugBoxes();
         PlayerRig.Create(Vector3.zero);
 
         // The basic enemy 4 units in front of the player, facing it.
         GameObject enemy = Object.Instantiate(Enemies.Basic, new Vector3(0f, 0f, 4f), Quaternion.Euler(0f, 180f, 0f));
         enemy.name = "Basic Enemy";
+        Systems.Build();
     }
 }

@@ -73,8 +73,10 @@ public static class Scenes
         rig.transform.rotation = Quaternion.Euler(45f, 0f, 0f);
         GameObject cam = Build.Obj("Main Camera", rig, typeof(Camera));
         cam.tag = "MainCamera";
-        Build.Obj("Virtual Camera", rig, typeof(CinemachineVirtualCamera), typeof(CinemachineImpulseSource),
+        GameObject vcam = Build.Obj("Virtual Camera", rig, typeof(CinemachineVirtualCamera), typeof(CinemachineImpulseSource),
             typeof(CinemachineIndependentImpulseListener), typeof(CameraEffects));
+        // The lens starts at the normal field of view CameraAddTarget frames from.
+        vcam.GetComponent<CinemachineVirtualCamera>().m_Lens.FieldOfView = 53f;
 
         Build.Add<ScreenEffectController>(Build.Obj("Screen Effects"),
             ("screenWaveLength", 1f),
@@ -107,6 +109,7 @@ public static class Scenes
         GameObject mainMenu = Build.Ui("Main Menu", holder);
         MainMenuController menu = Build.Add<MainMenuController>(mainMenu, ("startGroup", LevelGroup));
         GameObject play = Button("Play", mainMenu, menu.PlayGame);
+        Systems.UiSounds(play);
         Button("Settings", mainMenu, pause.SettingsButtonClicked);
         Button("How To Play", mainMenu, pause.SetHowToPlayButton);
         Button("Credits", mainMenu, pause.CreditsButton);

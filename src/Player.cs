@@ -383,8 +383,8 @@ public class Player : MonoBehaviour, IHittable
 
 		// TELEMETRY
 		TelemetrySystem.instance.CreateDataPointInt("Player Death Count", "", "");
-		TelemetrySystem.instance.CreateDataPointTimer("Amount of Time In Swarm Mode", mode == PlayerController.ControlType.Swarm, "", "");
-		TelemetrySystem.instance.CreateDataPointTimer("Amount of Time In Solo Mode", mode == PlayerController.ControlType.Solo, "", "");
+		TelemetrySystem.instance.CreateDataPointTimer("Amount of Time In Swarm Mode", false, "", "");
+		TelemetrySystem.instance.CreateDataPointTimer("Amount of Time In Solo Mode", true, "", "");
 
 		// Damage dealt by Enemy
 		TelemetrySystem.instance.CreateDataPointFloat("Damage Dealt By Basic Enemy", "Damage Dealt By Enemies", "");

@@ -302,6 +302,9 @@ public class MenuTests
     public void FinaleZoomsFadesToWhiteAndTheTransitionLoadsTheCredits()
     {
         Level();
+        // The finale follows the boss's death: no enemy is left for the camera framing to zoom to.
+        Object.Destroy(Play.Find<Enemy>().gameObject);
+        Play.Wait(2.5f);
         CinemachineVirtualCamera cam = Play.Find<CinemachineVirtualCamera>();
         FinalSceneShow.BeginCameraMovements();
         Play.Wait(0.35f);
