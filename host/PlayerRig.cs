@@ -33,6 +33,7 @@ public static class PlayerRig
 
         Player player = go.AddComponent<Player>();
         SetPlayerValues(player, attackPos.transform, hud);
+        Constructs.Menu(hud, player);
         BoidManager swarm = Swarm(spawner, player);
         Shield(go, player, swarm);
 
@@ -58,7 +59,6 @@ public static class PlayerRig
     {
         Build.Set(player, "soloAttackPos", attackPos);
         Build.Set(player, "overkrillText", Build.Find(hud, "Overkrill Text"));
-        Build.Set(player, "testSphere", Plain("Aim Indicator", typeof(MeshRenderer)));
 
         // Three solo swings (two slashes and a spin) and three swarm sweeps; the last hit of each is the strong one.
         Build.Set(player, "soloDamageData", new[] { Hit(1f, 4f, 0.3f, 0.3f, 0.1f), Hit(1f, 4f, 0.3f, 0.3f, 0.1f), Hit(2f, 8f, 0.5f, 0.6f, 0.2f) });
@@ -78,13 +78,7 @@ public static class PlayerRig
         Build.Set(player, "shieldPop", Build.Clip("Shield Pop", 0.5f));
         Build.Set(player, "overkrillOn", Build.Clip("Overkrill On", 1f));
 
-        // Construct prefabs: plain holders of their construct component for now.
-        Build.Set(player, "krillCannon", Plain("Krill Cannon", typeof(KrillCannon)));
-        Build.Set(player, "krillHammer", Plain("Krill Hammer", typeof(KrillHammer)));
-        Build.Set(player, "krillHookshot", Plain("Krill Hookshot", typeof(KrillHookshot)));
-        Build.Set(player, "krillShield", Plain("Krill Shield", typeof(KrillShield)));
-        Build.Set(player, "KrillScissors", Plain("Krill Scissors", typeof(KrillScissors)));
-        Build.Set(player, "krillTwister", Plain("Krill Twister", typeof(KrillTwister)));
+        Constructs.Set(player);
     }
 
     static DamageData Hit(float damage, float knockback, float stun, float hitstopWeight, float hitstopLength)
@@ -285,12 +279,6 @@ public static class PlayerRig
         var colors = new Color[Ranks];
         for (int i = 0; i < Ranks; i++) colors[i] = Color.Lerp(Color.white, top, (i + 1) / (float)Ranks);
         return colors;
-    }
-
-    // A prefab asset holding just the given components (placeholders for art and later issues).
-    static GameObject Plain(string name, params System.Type[] components)
-    {
-        return Build.Asset(() => Build.Obj(name, null, components));
     }
 
     static AudioClip[] Clips(string name, int count, float seconds)

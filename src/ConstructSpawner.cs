@@ -37,7 +37,7 @@ public class ConstructSpawner : PlayerAbility
         {
             spawnFunc = SpawnCannon;
         }
-        else if (_construct.GetComponent<KrillHammer>() != null)
+        else if (_construct.GetComponentInChildren<KrillHammer>() != null)
         {
             spawnFunc = SpawnHammer;
         }
