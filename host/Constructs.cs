@@ -72,29 +72,13 @@ public static class Constructs
     // its source is not here, and without one FillWithKrill leaves the borrowed krill where they are.
     static GameObject Shield()
     {
-        VoxelMesh cube = VoxelCube(1.5f);
+        VoxelMesh cube = Systems.CubeVoxels(1.5f);
         return Build.Asset(() =>
         {
             GameObject go = Build.Obj("Krill Shield", null, typeof(KrillShield), typeof(FillWithKrill));
             Build.Add<DisplayVoxelMesh>(go, ("voxelMesh", cube));
             return go;
         });
-    }
-
-    // A cube mesh of the given half size and its VoxelMesh asset, baked as the editor does (its log muted).
-    static VoxelMesh VoxelCube(float h)
-    {
-        Mesh mesh = Build.Asset(() => new Mesh("Shield Cube"));
-        var v = new Vector3[8];
-        for (int i = 0; i < 8; i++) v[i] = new Vector3((i & 1) == 0 ? -h : h, (i & 2) == 0 ? -h : h, (i & 4) == 0 ? -h : h);
-        mesh.vertices = v;
-        mesh.triangles = new[] { 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 };
-        VoxelMesh asset = Build.Asset(() => new VoxelMesh { name = "Shield Voxels", meshToVoxelize = mesh, viewMaterial = Build.Material("Shield") });
-        TextWriter log = EngineHost.Log;
-        EngineHost.Log = TextWriter.Null;
-        asset.CalculateVoxels();
-        EngineHost.Log = log;
-        return asset;
     }
 
     // Two blades on pivots open, then snap shut 1 u in front of the player; a hit leaves a curse over the enemy.

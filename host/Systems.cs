@@ -86,20 +86,20 @@ public static class Systems
     }
 
     // The placeholder cube: unit size, centred, 8 corners and 12 triangles.
-    public static Mesh Cube()
+    public static Mesh Cube(float half = 0.5f)
     {
         var mesh = new Mesh("Cube");
         var v = new Vector3[8];
-        for (int i = 0; i < 8; i++) v[i] = new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f);
+        for (int i = 0; i < 8; i++) v[i] = new Vector3(((i & 1) * 2 - 1) * half, (((i >> 1) & 1) * 2 - 1) * half, (((i >> 2) & 1) * 2 - 1) * half);
         mesh.vertices = v;
         mesh.triangles = new[] { 0, 2, 3, 0, 3, 1, 4, 5, 7, 4, 7, 6, 0, 1, 5, 0, 5, 4, 2, 6, 7, 2, 7, 3, 0, 4, 6, 0, 6, 2, 1, 3, 7, 1, 7, 5 };
         return mesh;
     }
 
     // The VoxelMesh asset of the cube, baked as the editor bakes it (its bake log is the editor's, not the game's).
-    public static VoxelMesh CubeVoxels()
+    public static VoxelMesh CubeVoxels(float half = 0.5f)
     {
-        VoxelMesh asset = Make.Asset(() => new VoxelMesh { name = "Cube Voxels", meshToVoxelize = Cube(), viewMaterial = Make.Material("Voxel View") });
+        VoxelMesh asset = Make.Asset(() => new VoxelMesh { name = "Cube Voxels", meshToVoxelize = Cube(half), viewMaterial = Make.Material("Voxel View") });
         System.IO.TextWriter log = EngineHost.Log;
         EngineHost.Log = null;
         asset.CalculateVoxels();
