@@ -1,6 +1,5 @@
 // The constructs the Player spends krill on (cannon, hammer, shield, scissors with its curse, hookshot, twister),
 // the hookshot's aim indicator, and the HUD's construct menu and queue.
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 
