@@ -74,9 +74,9 @@ namespace ActionSystem
                 uint lane = action.Group == ActionGroup.AllGroup ? ~0u : 1u << (int) action.Group;
                 bool held = (blocked & lane) != 0 && !action.Additive;
                 bool finished = !held && action.Tick(dt, TimeScalar);
-                // A blocker holds its lane for the whole tick it finishes in, so the next action
-                // starts on the following tick and chained durations add up exactly.
-                if (action.IsBlocking && !action.Removed)
+                // Only an unfinished blocker holds its lane, so the next action may start on the
+                // tick this one ends.
+                if (action.IsBlocking && !action.Removed && !finished)
                 {
                     blocked |= lane;
                 }
