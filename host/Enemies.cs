@@ -40,6 +40,21 @@ public static class Enemies
             Node(L_AttackEnd));
     }
 
+    // The basic enemy as encounters and the practice spawner bring it in: spawned above its point, it swims down
+    // (entry tree Sequence[L_MoveToTarget, L_CompleteEntry]) with its height free until the entry ends.
+    public static GameObject Entering(string name)
+    {
+        return Build.Asset(() =>
+        {
+            GameObject go = Object.Instantiate(Basic);
+            go.name = name;
+            go.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation;
+            Build.Set(go.GetComponent<Enemy>(), "entryTree",
+                Tree("Entry Tree", Node(C_Sequence, 1, 2), Node(L_MoveToTarget), Node(L_CompleteEntry)));
+            return go;
+        });
+    }
+
     // A tree asset from its proxy list: entry 0 is the root, childrenRef holds list indices.
     public static BehaviorTreeReference Tree(string name, params BT_ProxyData[] nodes)
     {

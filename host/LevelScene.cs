@@ -18,5 +18,6 @@ public static class LevelScene
         // The basic enemy 4 units in front of the player, facing it.
         GameObject enemy = Object.Instantiate(Enemies.Basic, new Vector3(0f, 0f, 4f), Quaternion.Euler(0f, 180f, 0f));
         enemy.name = "Basic Enemy";
+        Arena.Create();
     }
 }

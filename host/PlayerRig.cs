@@ -30,6 +30,7 @@ public static class PlayerRig
         Build.Obj("ActionAudio", go, typeof(AudioSource));
         Build.Obj("EmoteAudio", go, typeof(AudioSource));
         GameObject attackPos = Build.Obj("Solo Attack Pos", go);
+        Build.Obj("Crown", new Vector3(0f, 1f, 0f), go, typeof(Crown)); // where won arena crowns stack
 
         Player player = go.AddComponent<Player>();
         SetPlayerValues(player, attackPos.transform, hud);
