@@ -13,40 +13,52 @@ public static class Arena
 {
     public static void Create()
     {
-        GameObject hud = GameObject.Find("ComboRating").transform.parent.gameObject;
-        CutsceneUi(hud);
+        Floor();
+        CutsceneUi();
         Tutorial();
         Flag(new Vector3(0f, 0f, 52f));
-        RatingReport(hud);
+        RatingReport();
         Fight(Cutscene());
     }
 
-    // The cutscene panel (the enemy's name, description, make-up and danger), the tutorial's end arrow and its
-    // click sound; uiBlock is the HUD the cutscene and the pause menu hide.
-    static void CutsceneUi(GameObject hud)
+    // The floor beyond the level's first one, under the flag and the arena.
+    static void Floor()
     {
-        GameObject root = Build.Ui("Cutscene UI", null, typeof(AudioSource));
-        root.GetComponent<AudioSource>().clip = Build.Clip("Button Click", 0.2f);
-        GameObject panel = Build.Ui("Cutscene Panel", root);
-        GameObject arrow = Build.Obj("Tutorial Arrow", new Vector3(0f, 1f, 42f), null, typeof(MeshRenderer));
-        arrow.SetActive(false);
-        Build.Add<CutSceneUI>(root,
-            ("uiBlock", hud), ("childrensGO", new[] { panel }), ("arrow", arrow),
-            ("T_fish", Build.Text("Fish Name", panel)), ("T_description", Build.Text("Fish Description", panel)),
-            ("T_makeup", Build.Text("Fish Makeup", panel)), ("T_danger", Build.Text("Fish Danger", panel)),
-            ("I_name", Build.Image("Name Image", panel)), ("I_makeup", Build.Image("Makeup Image", panel)),
-            ("I_danger", Build.Image("Danger Image", panel)), ("I_weakness", Build.Image("Weakness Image", panel)),
-            ("buttonClickSound", root.GetComponent<AudioSource>()),
-            ("fishDataMap", new[]
+        GameObject floor = Build.Obj("Arena Floor", new Vector3(0f, -1f, 75f), null, typeof(BoxCollider), typeof(MeshRenderer));
+        floor.layer = LayerMask.NameToLayer("Ground");
+        floor.GetComponent<BoxCollider>().size = new Vector3(40f, 1f, 50f);
+        Build.Add<GroundProperties>(floor, ("SwimHeight", 1.5f));
+    }
+
+    // The HUD's CutSceneUI gets the cutscene panel (the enemy's name, description, make-up and danger), the
+    // tutorial's end arrow and its click sound.
+    static void CutsceneUi()
+    {
+        CutSceneUI ui = GameObject.Find("Cutscene UI").GetComponent<CutSceneUI>();
+        ui.buttonClickSound = ui.gameObject.AddComponent<AudioSource>();
+        ui.buttonClickSound.clip = Build.Clip("Button Click", 0.2f);
+        GameObject panel = Build.Ui("Cutscene Panel", ui.gameObject);
+        ui.childrensGO = new List<GameObject> { panel };
+        ui.arrow = Build.Obj("Tutorial Arrow", new Vector3(0f, 1f, 42f), null, typeof(MeshRenderer));
+        ui.arrow.SetActive(false);
+        ui.T_fish = Build.Text("Fish Name", panel);
+        ui.T_description = Build.Text("Fish Description", panel);
+        ui.T_makeup = Build.Text("Fish Makeup", panel);
+        ui.T_danger = Build.Text("Fish Danger", panel);
+        ui.I_name = Build.Image("Name Image", panel);
+        ui.I_makeup = Build.Image("Makeup Image", panel);
+        ui.I_danger = Build.Image("Danger Image", panel);
+        ui.I_weakness = Build.Image("Weakness Image", panel);
+        ui.fishDataMap = new List<CutSceneUI.FishData>
+        {
+            new CutSceneUI.FishData
             {
-                new CutSceneUI.FishData
-                {
-                    fishType = "Basic", nameText = "Grunt Fish", descriptionText = "Swims straight at you and lunges.",
-                    makeupText = "Scales, teeth, grudges", dangerText = "Danger: low",
-                    nameImage = Build.Sprite("Grunt Name"), makeupImage = Build.Sprite("Grunt Makeup"),
-                    dangerImage = Build.Sprite("Danger Low"), weaknessImage = Build.Sprite("Grunt Weakness")
-                }
-            }));
+                fishType = "Basic", nameText = "Grunt Fish", descriptionText = "Swims straight at you and lunges.",
+                makeupText = "Scales, teeth, grudges", dangerText = "Danger: low",
+                nameImage = Build.Sprite("Grunt Name"), makeupImage = Build.Sprite("Grunt Makeup"),
+                dangerImage = Build.Sprite("Danger Low"), weaknessImage = Build.Sprite("Grunt Weakness")
+            }
+        };
         panel.SetActive(false);
     }
 
@@ -91,8 +103,8 @@ public static class Arena
         Build.Add<CheckpointFlag>(pole, ("flagUpPosition", up.transform), ("flag", flag));
     }
 
-    // The report that slides in when an encounter ends, and the finale state it reads (no finale starts here).
-    static void RatingReport(GameObject hud)
+    // The report that slides in when an encounter ends.
+    static void RatingReport()
     {
         GameObject canvas = Build.Ui("Rating Report", null);
         Transform hide = Build.Ui("Report Hide Position", canvas).transform;
@@ -110,15 +122,9 @@ public static class Arena
             ("encounterLenText", Build.Text("Encounter Time", body)), ("encounterNameText", Build.Text("Encounter Name", body)),
             ("bestKrillText", Build.Text("Best Krill", body)),
             ("rankingImage", Build.Ui("Rank Image", body, typeof(RawImage)).GetComponent<RawImage>()),
-            ("comboBar", Build.Find(hud, "ComboRating").GetComponent<ComboBar>()), ("ratingTextures", textures),
+            ("comboBar", GameObject.Find("ComboRating").GetComponent<ComboBar>()), ("ratingTextures", textures),
             ("krillNames", new[] { "Krillbert", "Sir Krillsalot", "Krillian", "Lil' Shrimpy" }),
             ("reportBody", body), ("endPos", end), ("hidePos", hide));
-
-        Image white = Build.Image("White Fade", canvas);
-        white.color = Color.clear;
-        Build.Add<FinalSceneShow>(Build.Obj("Final Scene Show"),
-            ("cam", Camera.main.transform.parent.GetComponentInChildren<CinemachineVirtualCamera>()),
-            ("zoomIn", 30f), ("zoomOut", 60f), ("whiteBG", white));
     }
 
     // The first basic enemy's intro: a camera of its own and the voice; the host plays the Animator's clip.

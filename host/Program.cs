@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Program
@@ -70,11 +71,29 @@ public static class Program
                 {
                     return "no button '" + rest + "' on the screen";
                 }
+                // As the EventSystem does: the click reaches every IPointerClickHandler on the button.
+                EventSystem.Send<IPointerClickHandler>(button.button, h => h.OnPointerClick(new PointerEventData(EventSystem.current)));
                 button.onClick();
                 Wait(Frame);
                 return null;
+            case "slide":
+                int cut = rest.LastIndexOf(' ');
+                string name = cut < 0 ? rest : rest.Substring(0, cut);
+                if (cut < 0 || !Scenes.Buttons.TryGetValue(name, out var slider) || !slider.button || !slider.button.activeInHierarchy || !slider.button.GetComponent<Slider>())
+                {
+                    return "no slider '" + name + "' on the screen";
+                }
+                slider.button.GetComponent<Slider>().value = float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture);
+                slider.onClick();
+                Wait(Frame);
+                return null;
+            case "focus":
+                EngineHost.Focus(rest != "off");
+                Wait(Frame);
+                return null;
             case "key":
-                if (!Enum.TryParse(rest, true, out KeyCode key)) return "unknown key '" + rest + "'";
+                // Input System key names (Digit0) name the same keys as KeyCode's (Alpha0).
+                if (!Enum.TryParse(rest.Replace("Digit", "Alpha"), true, out KeyCode key)) return "unknown key '" + rest + "'";
                 EngineHost.Key(key);
                 Wait(Frame);
                 return null;
@@ -84,7 +103,9 @@ public static class Program
                 return null;
             default:
                 if (words.Length > 1) return "unknown command '" + line + "'";
-                EngineHost.Press(words[0]);
+                // The pause key is the Start button, which the Menu map reads as back (PauseSystem.HandleBack).
+                PlayerController pc = UnityEngine.Object.FindObjectOfType<PlayerController>();
+                EngineHost.Press(words[0] == "pause" && pc && pc.ActiveControl == PlayerController.ControlType.Menu ? "back" : words[0]);
                 Wait(2 * Frame);
                 return null;
         }
