@@ -20,5 +20,6 @@ public static class LevelScene
         GameObject enemy = Object.Instantiate(Enemies.Basic, new Vector3(0f, 0f, 4f), Quaternion.Euler(0f, 180f, 0f));
         enemy.name = "Basic Enemy";
         Systems.Build();
+        Arena.Create();
     }
 }
