@@ -146,7 +146,7 @@ public class BasicEnemy : Enemy
         }
 
         GetComponent<Rigidbody>().velocity = transform.forward * attackBackForce;
-        base.Attack();
+        base.AttackEnd();
     }
 
     public override void OnTakeDamage(DamageData data)
