@@ -520,9 +520,9 @@ public class BossEnemy : Enemy
 
         
         AudioManager.Instance.StopSound("Level Theme");
-        AudioManager.Instance.StopSound("RP05-EatMyDust-ComposerA");
-        AudioManager.Instance.StopSound("HD02-BanjoTime-ComposerB");
-        AudioManager.Instance.StopSound("GM05-GrittyGuitarBlues-ComposerA- It's Going Down for Krill");
+        AudioManager.Instance.StopSound("RP05-EatMyDust-JDoe");
+        AudioManager.Instance.StopSound("HD02-BanjoTime-ASmith");
+        AudioManager.Instance.StopSound("GM05-GrittyGuitarBlues-JDoe");
 
                 FinalSceneShow.BeginCameraMovements();
 
