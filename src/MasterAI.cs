@@ -291,7 +291,7 @@ public class MasterAI : MonoBehaviour
                 break;
         }
         // Keys must be unique, so ties are bumped by 1, e.g. two agents at 3.2 become 3.2 and 4.2.
-        while (agentProxData.ContainsKey(appDist))
+        while (agentProxData.ContainsKey(appDist) && !float.IsPositiveInfinity(appDist))
         {
             appDist++;
         }
