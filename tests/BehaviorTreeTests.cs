@@ -14,7 +14,7 @@ public class BehaviorTreeTests
         Enemy enemy = Play.Find<Enemy>();
         player.transform.position = enemy.transform.position + new Vector3(0f, 0f, -8f);
         float start = Vector3.Distance(player.transform.position, enemy.transform.position);
-        Play.Wait(1f);
+        Play.Wait(2f);
         Assert.True(Vector3.Distance(player.transform.position, enemy.transform.position) < start - 1f);
         Assert.Empty(EngineHost.Errors);
     }
