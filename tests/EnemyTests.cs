@@ -185,6 +185,11 @@ public class EnemyTests
         Play.Wait(4f);
         Assert.True(player.health <= 8f);
         Assert.True(DamageBy("Basic") >= 2f);
+        // A lunge that kills the player counts as a death by this kind.
+        player.health = 1f;
+        for (int i = 0; i < 40 && !player.dead; i++) Play.Wait(0.1f);
+        Assert.True(player.dead);
+        Assert.Equal(1, TelemetrySystem.instance.FindDataPointInt("Deaths By Basic Enemy").Data);
         Assert.Empty(EngineHost.Errors);
     }
 
