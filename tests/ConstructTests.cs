@@ -14,13 +14,9 @@ public class ConstructTests
         return enemy;
     }
 
-    // The level with its enemy removed.
     static Player Alone()
     {
-        Player player = Play.ToLevel();
-        Object.Destroy(Play.Find<Enemy>().gameObject);
-        Play.Wait(0.1f);
-        return player;
+        return Play.ToLevelAlone();
     }
 
     static Player Swarm()
@@ -86,8 +82,8 @@ public class ConstructTests
     [Fact]
     public void ShieldFillsWithKrillDrainsSoaksHitsAndSwingsOnRelease()
     {
-        Player player = Swarm();
-        Play.Find<Enemy>().transform.position = new Vector3(30f, 0f, 30f);
+        Player player = Alone();
+        Play.Do("mode_swap");
         Play.Do("hold c_shield");
         KrillShield shield = Play.Find<KrillShield>();
         Assert.True(shield.transform.childCount > 0);

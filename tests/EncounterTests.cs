@@ -26,7 +26,7 @@ public class EncounterTests
         Play.Do("move 0 1");
         Play.Wait(0.4f);
         Play.Do("move 0 0");
-        return Play.Find<Encounter>();
+        return GameObject.Find("Arena Encounter").GetComponent<Encounter>();
     }
 
     // The intro's lead-in passes and the game pauses on the panel; a key skips it.
@@ -106,6 +106,8 @@ public class EncounterTests
     public void HitsRaiseTheComboRankAndTakingHitsLowersIt()
     {
         Player player = Play.ToLevel();
+        // The enemy in front takes the hits without striking back.
+        Play.Find<Enemy>().enabled = false;
         ComboManager combo = player.GetComponent<ComboManager>();
         Image letterD = GameObject.Find("Letter D").GetComponent<Image>();
         Assert.False(letterD.enabled);
@@ -117,7 +119,7 @@ public class EncounterTests
         Assert.Equal(0, combo.scoreIndex);
         Assert.True(letterD.enabled);
         Assert.True(GameObject.Find("Letter D Fill").GetComponent<Image>().fillAmount > 0f);
-        player.OnTakeDamage(new DamageData(3f));
+        player.OnTakeDamage(new DamageData(1f) { comboScoreValue = combo.score });
         Assert.Equal(-1, combo.scoreIndex);
         Assert.False(letterD.enabled);
         Assert.Empty(EngineHost.Errors);

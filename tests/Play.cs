@@ -8,6 +8,8 @@ static class Play
     {
         Game.Boot();
         EngineHost.Log = TextWriter.Null;
+        // The same draws every run, so a test meets the same attacks and spawns.
+        Random.InitState(1);
     }
 
     public static void Do(string line)
@@ -28,6 +30,15 @@ static class Play
         Do("click Play");
         Wait(3.5f);
         return Object.FindObjectOfType<Player>();
+    }
+
+    // The level with every enemy removed, so only the player acts.
+    public static Player ToLevelAlone()
+    {
+        Player player = ToLevel();
+        foreach (Enemy enemy in Object.FindObjectsOfType<Enemy>()) Object.Destroy(enemy.gameObject);
+        Wait(0.1f);
+        return player;
     }
 
     public static T Find<T>() where T : Object

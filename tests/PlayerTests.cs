@@ -3,13 +3,9 @@ using Xunit;
 
 public class PlayerTests
 {
-    // The level with its enemy removed, so only the player acts.
     static Player Alone()
     {
-        Player player = Play.ToLevel();
-        Object.Destroy(Play.Find<Enemy>().gameObject);
-        Play.Wait(0.1f);
-        return player;
+        return Play.ToLevelAlone();
     }
 
     static DamageData Hit(float damage, GameObject sender)
