@@ -393,9 +393,8 @@ public class AudioManager : MonoBehaviour
         int music;
         System.Action endEvent;
 
-        // The int Random.Range excludes 100, so this draws 1..99 and the rand == 100 branch below
-        // is never taken.
-        int rand = Random.Range(1, 100);
+        // The int Random.Range excludes its max, so this draws 1..100.
+        int rand = Random.Range(1, 101);
 
         if(rand == 1)
         {
