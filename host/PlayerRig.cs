@@ -90,7 +90,8 @@ public static class PlayerRig
         };
     }
 
-    static BoidManager Swarm(GameObject spawner, Player player)
+    // The swarm on its holder (the player's child 0, or the main menu's demo swarm, which has no Player).
+    public static BoidManager Swarm(GameObject spawner, Player player, int size = 30)
     {
         Material krill = Build.Material("Kroid").Declare("_Overkrill", 0f).Declare("_Emission", Color.black);
         // Player.ToggleOverkrill and the shield recolour each boid's first child's MeshRenderer.
@@ -101,7 +102,7 @@ public static class PlayerRig
             return b;
         });
         return Build.Add<BoidManager>(spawner,
-            ("Boid", boid), ("PlayerRef", player), ("SwarmSize", 30), ("UseCompute", false),
+            ("Boid", boid), ("PlayerRef", player), ("SwarmSize", size), ("UseCompute", false),
             ("FOVAngle", 120f), ("CohesionDistance", 3f), ("SeparationDistance", 1f),
             ("SpawnRadius", 2f), ("ArrivalRadius", 2f), ("MaxForce", 5f), ("MaxSpeed", 10f), ("Mass", 1f),
             ("HorizontalWander", true), ("CircleRadius", 1f), ("CircleDistance", 2f),

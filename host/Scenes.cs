@@ -218,7 +218,7 @@ public static class Scenes
     static void BuildMainMenu()
     {
         GameObject player = Build.Obj("Main Menu Player", Vector3.zero, null, typeof(MainMenuPlayer));
-        Swarm.Add(player, 12);
+        PlayerRig.Swarm(Build.Obj("Swarm", player), null, 12);
         GameObject music = Build.Obj("Main Menu Music", null, typeof(AudioSource), typeof(MainMenuMusicController));
         AudioSource source = music.GetComponent<AudioSource>();
         source.clip = Build.Clip("Main Menu Theme", 120f);

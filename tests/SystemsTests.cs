@@ -321,7 +321,7 @@ public class SystemsTests
     static List<Boid> Pair(string rule, Vector3 a, Vector3 b)
     {
         Play.Boot();
-        BoidManager manager = Swarm.Add(new GameObject("Owner"), 2);
+        BoidManager manager = PlayerRig.Swarm(new GameObject("Swarm"), null, 2);
         Build.Set(manager, "SpawnRadius", 0f);
         foreach (string c in new[] { "Cohesion", "Alignment", "Separation", "Wander", "Seek" }) Build.Set(manager, c + "Coefficient", c == rule ? 1f : 0f);
         Play.Wait(0.02f);
