@@ -488,8 +488,9 @@ public class BossEnemy : Enemy
         actionList.Add(new ActionSystem.Scale(new Vector3(2, 2, 2), gameObject, 1f, 1f, ActionSystem.ActionGroup.NoGroup, true, Easing.EaseType.EaseOutBounce));
         // Its End calls MakeImmune(false), which also swaps the texture and starts the power tree.
         actionList.Add(new StopImmune(gameObject, 0f, ActionSystem.ActionGroup.NoGroup, true));
-        // Lift by 2 so the doubled model does not clip into the ground.
-        transform.position = new Vector3(transform.position.x, transform.position.y + 2, transform.position.z);
+        // Stand 2 above the ground (the height the last aim took off from, even mid-jump) so the
+        // doubled model does not clip into it.
+        transform.position = new Vector3(transform.position.x, start.y + 2, transform.position.z);
         TextSlamManager tsm = FindObjectOfType<TextSlamManager>();
         if (tsm != null)
         {

@@ -673,6 +673,7 @@ public abstract class Enemy : AIAgent, IHittable
 
     public void StopLookAt()
     {
+        lookTowardCutscenePos = null;
         tree.bb.UpdateValue("IsCutsceneTarget", false);
     }
 

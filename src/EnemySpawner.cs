@@ -125,10 +125,12 @@ public class EnemySpawner : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes the current enemy and this spawner, which ends the respawning.
+    /// Removes the current enemy and this spawner, which ends the respawning. The enemy leaves
+    /// MasterAI's queue first, as a death would take it out.
     /// </summary>
     public void DestroyDummyEnemy()
     {
+        MasterAI.RevokeDelegationPlacement(activeEnemy.GetComponent<Enemy>());
         Destroy(activeEnemy.gameObject);
         Destroy(this.gameObject);
     }

@@ -23,9 +23,9 @@ public class ModeLabel : MonoBehaviour {
     }
 
     public void OnPlayerDeath() {
-        // On death while in Solo the label is toggled as if a swap happened, keeping it in step
-        // with the control type.
-        if (pc.GetControlType() is PlayerController.ControlType.Solo) OnModeChange(default);
+        // On death while in Solo a label still showing Swarm is toggled as if a swap happened,
+        // keeping it in step with the control type.
+        if (pc.GetControlType() is PlayerController.ControlType.Solo && mode == 1) OnModeChange(default);
     }
 
     public void OnModeChange(InputAction.CallbackContext c) {

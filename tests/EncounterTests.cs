@@ -219,6 +219,30 @@ public class EncounterTests
         Assert.True(hud.activeSelf);
         Assert.True(model.activeSelf);
         Assert.Null(GameObject.Find("Cutscene Panel"));
+        // The enemy the intro showed finishes its entry and comes for the player.
+        Play.Wait(2f);
+        player.transform.position = new Vector3(0f, 0f, 76f);
+        Play.Wait(2f);
+        Assert.True(Vector3.Distance(encounter.encounterEnemies[0].transform.position, new Vector3(-6f, 0f, 82f)) > 1f);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void ArenaEnemiesEngageAfterTheTutorialIsClearedWhileItsFishWaitsItsTurn()
+    {
+        Player player = Play.ToLevel();
+        GameObject.Find("Basic Enemy").GetComponent<Enemy>().OnTakeDamage(new DamageData(100f));
+        Play.Wait(3f);
+        player.transform.position = new Vector3(0f, 0f, 29f);
+        Play.Wait(1.5f); // the fish has swum in and waits in MasterAI's queue
+        player.transform.position = new Vector3(0f, 0f, 45f);
+        Play.Wait(0.5f);
+        Assert.Null(GameObject.Find("Tutorial Fish(Clone)"));
+        Enter(player);
+        Play.Wait(2f);
+        player.transform.position = new Vector3(0f, 0f, 76f);
+        Play.Wait(6f);
+        Assert.True(player.health <= player.healthMax - 2f);
         Assert.Empty(EngineHost.Errors);
     }
 

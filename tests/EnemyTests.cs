@@ -298,6 +298,23 @@ public class EnemyTests
     }
 
     [Fact]
+    public void OverSharkStandsWithinReachWhenTheLethalHitLandsMidJump()
+    {
+        BossEnemy boss = EnterArena();
+        Player player = Play.Find<Player>();
+        Play.Wait(2.5f);
+        for (int i = 0; i < 6000 && boss.transform.position.y < 3f; i++)
+        {
+            Play.Wait(1f / 60f);
+            player.health = player.healthMax;
+        }
+        boss.OnTakeDamage(Hit(100f));
+        Play.Wait(2.5f);
+        Assert.Equal(2f, boss.transform.position.y, 3);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void AnEnemySpawnedWithAnEntryTreeSwimsToItsPointThenFights()
     {
         BossEnemy boss = EnterArena();

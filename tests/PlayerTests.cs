@@ -201,6 +201,11 @@ public class PlayerTests
         Assert.True(gauge.activeSelf);
         Assert.Equal(player.healthMax, player.health);
         Assert.True(Vector3.Distance(checkpoint, player.transform.position) < 0.5f);
+        // The mode label still names the control type, before and after the next swap.
+        TMPro.TMP_Text label = Play.Find<ModeLabel>().GetComponent<TMPro.TMP_Text>();
+        Assert.Equal("Mode: Solo", label.text);
+        Play.Do("mode_swap");
+        Assert.Equal("Mode: Swarm", label.text);
         Assert.Empty(EngineHost.Errors);
     }
 
