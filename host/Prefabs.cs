@@ -20,8 +20,11 @@ public static class Prefabs
         Build.Prefab("MasterAI_Prefab", go => Build.Add<MasterAI>(go, ("hurtFlashTime", 0.1f)));
         Build.Prefab("KrizzorManager", go => Build.Add<KrillScissorsManager>(go, ("scissorPlayTime", 0.15f)));
         DamagePrefabs();
-        Sword("DamageSwordSolo", new Vector3(0f, 0f, 1f), new Vector3(0.5f, 1f, 2f), false, "Solo Hit 1", "Solo Hit 2", "Solo Hit 3");
-        Sword("DamageSwordSwarm", new Vector3(0f, 0f, 2f), new Vector3(1.5f, 1.5f, 4f), true, "Swarm Hit");
+        // A swing meets an enemy straight ahead once, on its sweep: at rest (the frame the sword spawns) the solo
+        // blade stays within the player's body, and the swarm's lies off to the front right, clear of the front
+        // at 0 and at the wind-backs' +-90 degrees.
+        Sword("DamageSwordSolo", new Vector3(0f, 0f, 0.25f), new Vector3(0.5f, 1f, 0.5f), false, "Solo Hit 1", "Solo Hit 2", "Solo Hit 3");
+        Sword("DamageSwordSwarm", new Vector3(1.25f, 0f, 2.25f), new Vector3(1f, 1.5f, 3f), true, "Swarm Hit");
         Vfx("SoloSlashVFX", false, 0.5f);
         Vfx("PerfectDodgeVFX", false, 1f);
         Vfx("HitKnockdownFX", false, 1f);

@@ -290,7 +290,7 @@ public class EncounterTests
             Play.Do("attack");
             Play.Wait(0.6f);
         }
-        Assert.Equal(new[] { "Dummy: first hit", "Dummy: hit", "Dummy: hit" }, log.ToString().Split('\n').Take(3).Select(l => l.Trim()));
+        Assert.Equal(new[] { "Dummy: first hit", "Dummy: hit", "Dummy: hit" }, log.ToString().Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("Dummy")).Take(3));
         Play.Wait(1f);
         Assert.Null(GameObject.Find("Training Dummy"));
         Assert.Empty(EngineHost.Errors);

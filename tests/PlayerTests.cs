@@ -76,9 +76,12 @@ public class PlayerTests
         Assert.Equal(1, player.Attack.Stage);
         Assert.NotNull(GameObject.Find("DamageSwordSolo(Clone)"));
         Play.Wait(0.4f);
+        // One swing, one hit.
+        Assert.Equal(health - 1f, enemy.health);
         Play.Do("attack");
         Assert.Equal(2, player.Attack.Stage);
         Play.Wait(0.4f);
+        Assert.Equal(health - 2f, enemy.health);
         Play.Do("attack");
         Assert.Equal(0, player.Attack.Stage);
         Play.Wait(0.6f);
