@@ -358,10 +358,10 @@ public static class Enemies
         return sign.GetComponent<SpriteRenderer>();
     }
 
-    // A weapon trail, off until an attack turns it on.
+    // A weapon trail on a child of its own (Enemy.Start tints the model's first renderer), off until an attack turns it on.
     static TrailRenderer Trail(GameObject holder)
     {
-        TrailRenderer trail = holder.AddComponent<TrailRenderer>();
+        TrailRenderer trail = Build.Obj("Trail", holder).AddComponent<TrailRenderer>();
         trail.time = 0.2f;
         trail.enabled = false;
         return trail;

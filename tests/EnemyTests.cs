@@ -254,6 +254,17 @@ public class EnemyTests
     }
 
     [Fact]
+    public void TheHammerEnemysClankTintsItsBody()
+    {
+        Play.ToLevel();
+        HeavyEnemy heavy = Play.Find<HeavyEnemy>();
+        heavy.OnTakeDamage(Hit(1f));
+        Material body = Build.Find(heavy.gameObject, "Body").GetComponent<MeshRenderer>().material;
+        Assert.Equal((Vector4)MasterAI.EnemyClankColor, body.GetVector("_Tint"));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void BossShowsItsBarBecomesOverSharkAndItsDeathStartsTheFinale()
     {
         BossEnemy boss = EnterArena();
