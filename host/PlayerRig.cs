@@ -167,11 +167,12 @@ public static class PlayerRig
         Image healthFill = Build.Image("Health Fill", health);
         Build.Image("Player Health Background (1)", hud);
 
-        // The krill gauge: slots, the fill under a mask, and the highlight that drops in fifths.
+        // The krill gauge: slots, the fill under a mask, and the highlight that drops in fifths. The fill starts at
+        // the player's krill, 80 of 160 (KrillGauge.InitDisplay sets only the masks).
         GameObject gauge = Build.Ui("Krill Gauge Background", hud);
         RawImage slots = Build.Ui("Gauge Slots", gauge, typeof(RawImage)).GetComponent<RawImage>();
         GameObject fillMask = Build.Ui("Gauge Fill Mask", gauge, typeof(RectMask2D));
-        Image gaugeFill = Build.Image("Gauge Fill", fillMask);
+        Image gaugeFill = Build.Image("Gauge Fill", fillMask, 0.5f);
         GameObject slotMask = Build.Ui("Gauge Slot Mask", gauge, typeof(RectMask2D));
         Image highlight = Build.Image("Gauge Highlight", slotMask);
         KrillGauge krillGauge = Build.Add<KrillGauge>(gauge,

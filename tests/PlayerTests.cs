@@ -105,6 +105,13 @@ public class PlayerTests
     }
 
     [Fact]
+    public void TheKrillGaugeStartsAtThePlayersKrill()
+    {
+        Player player = Alone();
+        Assert.Equal(player.krill / player.trueKrillMax, GameObject.Find("Gauge Fill").GetComponent<UnityEngine.UI.Image>().fillAmount);
+    }
+
+    [Fact]
     public void SwarmAttackSwingsTheSwarmSword()
     {
         Player player = Play.ToLevel();
