@@ -30,6 +30,8 @@ public static class PlayerRig
         Build.Obj("ActionAudio", go, typeof(AudioSource));
         Build.Obj("EmoteAudio", go, typeof(AudioSource));
         GameObject attackPos = Build.Obj("Solo Attack Pos", go);
+        // The swarm attack's volume, hidden until a swarm swing shows it for 1 s at the stage's size.
+        Build.Obj("Swarm Attack Volume", go, typeof(MeshRenderer), typeof(SwarmAttackConstruct)).GetComponent<MeshRenderer>().enabled = false;
         Build.Obj("Crown", new Vector3(0f, 1f, 0f), go, typeof(Crown)); // where won arena crowns stack
 
         Player player = go.AddComponent<Player>();

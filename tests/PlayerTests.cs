@@ -127,6 +127,20 @@ public class PlayerTests
         Assert.Empty(EngineHost.Errors);
     }
 
+    [Fact]
+    public void ASwarmAttackShowsItsVolumeForASecond()
+    {
+        Alone();
+        Play.Do("mode_swap");
+        Play.Do("attack");
+        MeshRenderer volume = Play.Find<SwarmAttackConstruct>().GetComponent<MeshRenderer>();
+        Assert.True(volume.enabled);
+        Assert.Equal(new Vector3(6f, 2f, 6f), volume.transform.localScale);
+        Play.Wait(1.5f);
+        Assert.False(volume.enabled);
+        Assert.Empty(EngineHost.Errors);
+    }
+
     static float SwarmDistance(Player player)
     {
         float sum = 0f;
