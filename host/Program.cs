@@ -1,13 +1,17 @@
 // The start: a console host doing the Unity player's part. It boots the game at the splash scene,
 // then runs one command a line from standard input and prints a status line after each.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using AI.Flocking;
+using Cinemachine;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Rendering.Universal;
 using UnityEngine.UI;
 
 public static class Program
@@ -146,7 +150,14 @@ public static class Program
         return t.parent == null ? t.gameObject.name : PathOf(t.parent) + "/" + t.gameObject.name;
     }
 
-    // The screen as text: the UI's texts and bars, then the world's root objects.
+    // A line of the named items, left out when there are none.
+    static void Line(StringBuilder s, string name, IEnumerable<string> items)
+    {
+        if (items.Any()) s.Append(name).Append(": ").Append(string.Join(", ", items)).Append('\n');
+    }
+
+    // The screen as text: the UI's texts, bars and images, the sounds, the camera, the screen effects and the
+    // swarm, then the world's root objects.
     public static string Show()
     {
         var s = new StringBuilder("-- screen --\n");
@@ -156,6 +167,39 @@ public static class Program
             Image image = go.GetComponent<Image>();
             if (text && text.enabled && !string.IsNullOrEmpty(text.text)) s.Append(PathOf(go.transform)).Append(": \"").Append(text.text).Append("\"\n");
             else if (image && image.enabled && image.fillAmount < 1f) s.Append(PathOf(go.transform)).Append(": bar ").Append(F(image.fillAmount)).Append('\n');
+            if (image && image.enabled && image.sprite) s.Append(PathOf(go.transform)).Append(": image ").Append(image.sprite.name).Append('\n');
+        }
+
+        // The sources playing now, and the one-shots played since the last show.
+        AudioSource[] sources = EngineHost.Objects.SelectMany(o => o.components.OfType<AudioSource>()).ToArray();
+        Line(s, "sounds", sources.Where(a => a.isPlaying).Select(a => a.clip.name));
+        Line(s, "one-shots", sources.SelectMany(a => a.oneShots).Select(c => c.name).ToArray());
+        foreach (AudioSource a in sources) a.oneShots.Clear();
+
+        // The virtual camera that drives the main camera, and the group it frames.
+        CameraEffects cam = UnityEngine.Object.FindObjectOfType<CameraEffects>();
+        CinemachineTargetGroup group = UnityEngine.Object.FindObjectOfType<CinemachineTargetGroup>();
+        if (cam)
+        {
+            s.Append("camera: fov ").Append(F(cam.GetComponent<CinemachineVirtualCamera>().m_Lens.FieldOfView));
+            if (group) s.Append(" | targets: ").Append(string.Join(", ", group.m_Targets.Where(t => t.target).Select(t => t.target.name)));
+            s.Append('\n');
+        }
+        ScreenEffectController fx = UnityEngine.Object.FindObjectOfType<ScreenEffectController>();
+        var effects = new List<string>();
+        if (cam && Time.time < cam.GetComponent<CinemachineImpulseSource>().impulseEnd) effects.Add("shake");
+        if (fx && ((ScriptableRendererFeature)Build.Get(fx, "_screenWave")).isActive) effects.Add("wave");
+        if (fx && ((ScriptableRendererFeature)Build.Get(fx, "_damageVignette")).isActive) effects.Add("vignette");
+        Line(s, "effects", effects);
+
+        foreach (BoidManager manager in UnityEngine.Object.FindObjectsOfType<BoidManager>())
+        {
+            GameObject swarm = (GameObject)Build.Get(manager, "_boidSwarm");
+            if (!swarm || swarm.transform.childCount == 0) continue;
+            Vector3 c = Vector3.zero;
+            foreach (Transform boid in swarm.transform) c += boid.position / swarm.transform.childCount;
+            s.Append("swarm: ").Append(swarm.transform.childCount).Append(" boids around (").Append(F(c.x)).Append(", ").Append(F(c.y))
+                .Append(", ").Append(F(c.z)).Append((bool)Build.Get(manager, "_followPlayer") ? "), following\n" : ")\n");
         }
         s.Append("-- world --\n");
         foreach (GameObject go in EngineHost.Objects.Where(o => o.activeInHierarchy && o.transform.parent == null && !(o.transform is RectTransform)))

@@ -141,6 +141,21 @@ public class SystemsTests
         Assert.Empty(EngineHost.Errors);
     }
 
+    [Fact]
+    public void ShowPrintsImagesSoundsTheCameraEffectsAndTheSwarm()
+    {
+        Player player = Play.ToLevelAlone();
+        player.OnTakeDamage(new DamageData(1f));
+        Play.Do("mode_swap");
+        Play.Do("hold c_select");
+        string screen = Program.Show();
+        Assert.Contains("/Construct Button 1: image Cannon\n", screen);
+        Assert.Matches("\nsounds: .*Level Theme", screen);
+        Assert.Matches("\none-shots: .*UI Click", screen);
+        Assert.Matches(@"\ncamera: fov [\d.]+ \| targets: Camera Framing\neffects: shake, vignette\nswarm: 30 boids around \(.*\), following\n", screen);
+        Assert.DoesNotContain("one-shots", Program.Show());
+    }
+
     // ---- camera and screen effects ----
 
     [Fact]

@@ -27,6 +27,8 @@ namespace UnityEngine
         [NonSerialized] private float delayLeft, position;
         [NonSerialized] internal AudioClip lastOneShot;
         [NonSerialized] internal int oneShotCount;
+        // The clips of the one-shots played, in order (the host empties it when it shows the screen).
+        [NonSerialized] internal readonly List<AudioClip> oneShots = new List<AudioClip>();
 
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public AudioMixerGroup outputAudioMixerGroup { get { return m_OutputGroup; } set { m_OutputGroup = value; } }
@@ -84,6 +86,7 @@ namespace UnityEngine
             if (clip == null) return;
             lastOneShot = clip;
             oneShotCount++;
+            oneShots.Add(clip);
         }
 
         public void Stop()

@@ -97,10 +97,13 @@ namespace Cinemachine
 
         // How many impulses were generated.
         [NonSerialized] internal int impulseCount;
+        // When the last impulse's sustain ends (Time.time).
+        [NonSerialized] internal float impulseEnd;
 
         public void GenerateImpulse()
         {
             impulseCount++;
+            impulseEnd = Time.time + m_ImpulseDefinition.m_TimeEnvelope.m_SustainTime;
         }
     }
 
