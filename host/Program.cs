@@ -75,8 +75,11 @@ public static class Program
                 {
                     return "no button '" + rest + "' on the screen";
                 }
-                // As the EventSystem does: the click reaches every IPointerClickHandler on the button.
-                EventSystem.Send<IPointerClickHandler>(button.button, h => h.OnPointerClick(new PointerEventData(EventSystem.current)));
+                // As the EventSystem does for a mouse: the pointer enters the button, then the click reaches every
+                // IPointerClickHandler on it.
+                var pointer = new PointerEventData(EventSystem.current);
+                EventSystem.Send<IPointerEnterHandler>(button.button, h => h.OnPointerEnter(pointer));
+                EventSystem.Send<IPointerClickHandler>(button.button, h => h.OnPointerClick(pointer));
                 button.onClick();
                 Wait(Frame);
                 return null;

@@ -142,6 +142,16 @@ public class SystemsTests
     }
 
     [Fact]
+    public void ClickingAButtonHoversItFirst()
+    {
+        Play.Boot();
+        Play.Wait(9f);
+        Play.Do("click Play");
+        AudioSource source = Scenes.Buttons["Play"].button.GetComponent<AudioSource>();
+        Assert.Equal(new[] { "UI Hover", "UI Click" }, source.oneShots.Select(c => c.name));
+    }
+
+    [Fact]
     public void ShowPrintsImagesSoundsTheCameraEffectsAndTheSwarm()
     {
         Player player = Play.ToLevelAlone();
