@@ -30,6 +30,8 @@ public static class PlayerRig
         Build.Obj("ActionAudio", go, typeof(AudioSource));
         Build.Obj("EmoteAudio", go, typeof(AudioSource));
         GameObject attackPos = Build.Obj("Solo Attack Pos", go);
+        // The swarm attack's volume, hidden until a swarm swing shows it for 1 s at the stage's size.
+        Build.Obj("Swarm Attack Volume", go, typeof(MeshRenderer), typeof(SwarmAttackConstruct)).GetComponent<MeshRenderer>().enabled = false;
         Build.Obj("Crown", new Vector3(0f, 1f, 0f), go, typeof(Crown)); // where won arena crowns stack
 
         Player player = go.AddComponent<Player>();
@@ -167,11 +169,12 @@ public static class PlayerRig
         Image healthFill = Build.Image("Health Fill", health);
         Build.Image("Player Health Background (1)", hud);
 
-        // The krill gauge: slots, the fill under a mask, and the highlight that drops in fifths.
+        // The krill gauge: slots, the fill under a mask, and the highlight that drops in fifths. The fill starts at
+        // the player's krill, 80 of 160 (KrillGauge.InitDisplay sets only the masks).
         GameObject gauge = Build.Ui("Krill Gauge Background", hud);
         RawImage slots = Build.Ui("Gauge Slots", gauge, typeof(RawImage)).GetComponent<RawImage>();
         GameObject fillMask = Build.Ui("Gauge Fill Mask", gauge, typeof(RectMask2D));
-        Image gaugeFill = Build.Image("Gauge Fill", fillMask);
+        Image gaugeFill = Build.Image("Gauge Fill", fillMask, 0.5f);
         GameObject slotMask = Build.Ui("Gauge Slot Mask", gauge, typeof(RectMask2D));
         Image highlight = Build.Image("Gauge Highlight", slotMask);
         KrillGauge krillGauge = Build.Add<KrillGauge>(gauge,

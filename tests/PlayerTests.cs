@@ -76,9 +76,12 @@ public class PlayerTests
         Assert.Equal(1, player.Attack.Stage);
         Assert.NotNull(GameObject.Find("DamageSwordSolo(Clone)"));
         Play.Wait(0.4f);
+        // One swing, one hit.
+        Assert.Equal(health - 1f, enemy.health);
         Play.Do("attack");
         Assert.Equal(2, player.Attack.Stage);
         Play.Wait(0.4f);
+        Assert.Equal(health - 2f, enemy.health);
         Play.Do("attack");
         Assert.Equal(0, player.Attack.Stage);
         Play.Wait(0.6f);
@@ -102,6 +105,13 @@ public class PlayerTests
     }
 
     [Fact]
+    public void TheKrillGaugeStartsAtThePlayersKrill()
+    {
+        Player player = Alone();
+        Assert.Equal(player.krill / player.trueKrillMax, GameObject.Find("Gauge Fill").GetComponent<UnityEngine.UI.Image>().fillAmount);
+    }
+
+    [Fact]
     public void SwarmAttackSwingsTheSwarmSword()
     {
         Player player = Play.ToLevel();
@@ -114,6 +124,20 @@ public class PlayerTests
         Play.Wait(0.6f);
         Assert.True(enemy.health < health);
         Assert.True(TelemetrySystem.instance.FindDataPointFloat("Damage Dealt By Player in Swarm Mode").Data > 0f);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void ASwarmAttackShowsItsVolumeForASecond()
+    {
+        Alone();
+        Play.Do("mode_swap");
+        Play.Do("attack");
+        MeshRenderer volume = Play.Find<SwarmAttackConstruct>().GetComponent<MeshRenderer>();
+        Assert.True(volume.enabled);
+        Assert.Equal(new Vector3(6f, 2f, 6f), volume.transform.localScale);
+        Play.Wait(1.5f);
+        Assert.False(volume.enabled);
         Assert.Empty(EngineHost.Errors);
     }
 
