@@ -146,7 +146,6 @@ public static class Arena
     {
         CutScenes scene = animator.GetComponent<CutScenes>();
         if (trigger != "OnPlayCutScene" || !scene) return;
-        animator.pendingTriggers.Remove(trigger);
         scene.StartCoroutine(Clip(scene));
     }
 

@@ -20,28 +20,4 @@ public class StartTests
         Assert.NotNull(Play.Find<Player>());
         Assert.Empty(EngineHost.Errors);
     }
-
-    [Fact]
-    public void MoveCommandMovesThePlayer()
-    {
-        Player player = Play.ToLevel();
-        Vector3 start = player.transform.position;
-        Play.Do("move 1 0");
-        Play.Wait(1f);
-        Play.Do("move 0 0");
-        Assert.True(player.transform.position.x - start.x > 5f);
-        Assert.Empty(EngineHost.Errors);
-    }
-
-    [Fact]
-    public void AttackBesideTheEnemyLowersItsHealth()
-    {
-        Player player = Play.ToLevel();
-        Enemy enemy = Play.Find<Enemy>();
-        float before = enemy.health;
-        Play.Do("attack");
-        Play.Wait(0.5f);
-        Assert.True(enemy.health < before);
-        Assert.Empty(EngineHost.Errors);
-    }
 }

@@ -76,11 +76,6 @@ namespace UnityEngine
             return found;
         }
 
-        internal static bool HasMessage(Component c, string message)
-        {
-            return FindMessage(c.GetType(), message, 0) != null;
-        }
-
         internal static void Invoke(Component c, string message, params object[] args)
         {
             MethodInfo m = FindMessage(c.GetType(), message, args.Length);

@@ -8,12 +8,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, int> names = new Dictionary<string, int>();
         private int m_Mask;
 
-        public int value
-        {
-            get { return m_Mask; }
-            set { m_Mask = value; }
-        }
-
         public static implicit operator int(LayerMask mask)
         {
             return mask.m_Mask;

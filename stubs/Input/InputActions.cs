@@ -18,7 +18,7 @@ namespace UnityEngine.InputSystem
         {
             foreach (InputActionMap map in maps)
             {
-                if (InputAction.Matches(map.name, map.id, nameOrId)) return map;
+                if (InputAction.Matches(map.name, nameOrId)) return map;
             }
             if (throwIfNotFound)
             {
@@ -27,7 +27,7 @@ namespace UnityEngine.InputSystem
             return null;
         }
 
-        // Reads the .inputactions JSON shape: name, maps[name, id, actions[name, type, id, expectedControlType]].
+        // Reads the .inputactions JSON shape: name, maps[name, actions[name, type, expectedControlType]].
         // Bindings are not read: device input comes from the host by action name.
         public static InputActionAsset FromJson(string json)
         {
@@ -45,12 +45,12 @@ namespace UnityEngine.InputSystem
             {
                 foreach (JsonElement mapElement in mapsElement.EnumerateArray())
                 {
-                    InputActionMap map = new InputActionMap(asset, ReadString(mapElement, "name"), ReadString(mapElement, "id"));
+                    InputActionMap map = new InputActionMap(asset, ReadString(mapElement, "name"));
                     if (mapElement.TryGetProperty("actions", out JsonElement actionsElement))
                     {
                         foreach (JsonElement actionElement in actionsElement.EnumerateArray())
                         {
-                            map.actions.Add(new InputAction(map, ReadString(actionElement, "name"), ReadString(actionElement, "id"),
+                            map.actions.Add(new InputAction(map, ReadString(actionElement, "name"),
                                 ReadString(actionElement, "type"), ReadString(actionElement, "expectedControlType")));
                         }
                     }
@@ -73,14 +73,12 @@ namespace UnityEngine.InputSystem
     public sealed class InputActionMap
     {
         internal readonly InputActionAsset asset;
-        internal readonly string id;
         internal readonly List<InputAction> actions = new List<InputAction>();
 
-        internal InputActionMap(InputActionAsset asset, string name, string id)
+        internal InputActionMap(InputActionAsset asset, string name)
         {
             this.asset = asset;
             this.name = name ?? "";
-            this.id = id;
         }
 
         public string name { get; }
@@ -89,7 +87,7 @@ namespace UnityEngine.InputSystem
         {
             foreach (InputAction action in actions)
             {
-                if (InputAction.Matches(action.name, action.id, actionNameOrId)) return action;
+                if (InputAction.Matches(action.name, actionNameOrId)) return action;
             }
             if (throwIfNotFound)
             {
@@ -114,18 +112,16 @@ namespace UnityEngine.InputSystem
         internal enum Phase { Disabled, Waiting, Started, Performed }
 
         internal readonly InputActionMap map;
-        internal readonly string id;
         internal readonly bool isButton;
         internal readonly object defaultValue;
         internal object controlValue;   // what the device reports
         internal object value;          // the action's current value
         internal Phase phase = Phase.Disabled;
 
-        internal InputAction(InputActionMap map, string name, string id, string type, string expectedControlType)
+        internal InputAction(InputActionMap map, string name, string type, string expectedControlType)
         {
             this.map = map;
             this.name = name ?? "";
-            this.id = id;
             isButton = type == null || string.Equals(type, "Button", StringComparison.OrdinalIgnoreCase);
             switch (expectedControlType)
             {
@@ -243,13 +239,9 @@ namespace UnityEngine.InputSystem
             }
         }
 
-        internal static bool Matches(string name, string id, string nameOrId)
+        internal static bool Matches(string name, string nameOrId)
         {
-            if (nameOrId == null) return false;
-            if (string.Equals(name, nameOrId, StringComparison.OrdinalIgnoreCase)) return true;
-            if (string.IsNullOrEmpty(id)) return false;
-            string trimmed = nameOrId.StartsWith("{") && nameOrId.EndsWith("}") ? nameOrId.Substring(1, nameOrId.Length - 2) : nameOrId;
-            return string.Equals(id, trimmed, StringComparison.OrdinalIgnoreCase);
+            return string.Equals(name, nameOrId, StringComparison.OrdinalIgnoreCase);
         }
 
         public override string ToString()

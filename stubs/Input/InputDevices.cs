@@ -22,23 +22,14 @@ namespace UnityEngine.InputSystem
 
     public abstract class InputDevice : InputControl
     {
-        internal InputDevice(string name) : base(name)
+        internal InputDevice(string name = null) : base(name)
         {
         }
     }
 
     // No gamepad is attached on this machine, so current stays null; the type and its buttons exist.
-    public class Gamepad : InputDevice
+    public abstract class Gamepad : InputDevice
     {
-        internal Gamepad() : base("Gamepad")
-        {
-            buttonNorth = new ButtonControl("buttonNorth");
-            buttonSouth = new ButtonControl("buttonSouth");
-            buttonEast = new ButtonControl("buttonEast");
-            buttonWest = new ButtonControl("buttonWest");
-            startButton = new ButtonControl("start");
-        }
-
         public static Gamepad current { get; internal set; }
 
         public ButtonControl buttonNorth { get; }
@@ -168,11 +159,8 @@ namespace UnityEngine.InputSystem.Controls
 
     public class KeyControl : ButtonControl
     {
-        internal readonly KeyCode keyCode;
-
         internal KeyControl(KeyCode key) : base(key.ToString())
         {
-            keyCode = key;
         }
     }
 }

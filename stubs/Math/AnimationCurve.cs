@@ -30,10 +30,6 @@ namespace UnityEngine
     {
         [SerializeField] private Keyframe[] m_Keys;
 
-        public AnimationCurve() : this(new Keyframe[0])
-        {
-        }
-
         public AnimationCurve(params Keyframe[] keys)
         {
             m_Keys = (Keyframe[])(keys ?? new Keyframe[0]).Clone();
@@ -46,9 +42,6 @@ namespace UnityEngine
             float slope = dt == 0f ? 0f : (valueEnd - valueStart) / dt;
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
         }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 
         public float Evaluate(float time)
         {

@@ -231,10 +231,6 @@ namespace UnityEngine
             return point + t * rotation.w + Vector3.Cross(q, t);
         }
 
-        // Approximate, as in Unity: equal when the dot product is within 1e-6 of 1.
-        public static bool operator ==(Quaternion lhs, Quaternion rhs) => IsEqualUsingDot(Dot(lhs, rhs));
-        public static bool operator !=(Quaternion lhs, Quaternion rhs) => !(lhs == rhs);
-
         public bool Equals(Quaternion other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
         public override bool Equals(object other) => other is Quaternion q && Equals(q);
         public override int GetHashCode() => HashCode.Combine(x, y, z, w);

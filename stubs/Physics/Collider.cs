@@ -115,12 +115,6 @@ namespace UnityEngine
             set { m_Radius = value; }
         }
 
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; }
-        }
-
         // The radius follows the largest scale axis.
         internal override Shape MakeShape(Vector3 position, Quaternion rotation, Vector3 scale)
         {
@@ -142,25 +136,6 @@ namespace UnityEngine
         {
             get { return m_Radius; }
             set { m_Radius = value; }
-        }
-
-        public float height
-        {
-            get { return m_Height; }
-            set { m_Height = value; }
-        }
-
-        // Axis of the capsule: 0 = X, 1 = Y, 2 = Z.
-        public int direction
-        {
-            get { return m_Direction; }
-            set { m_Direction = value; }
-        }
-
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; }
         }
 
         // The height follows the scale of its axis, the radius the larger of the other two; a

@@ -7,23 +7,11 @@ namespace UnityEngine
     public struct RaycastHit
     {
         internal float m_Distance;
-        internal Vector3 m_Point;
-        internal Vector3 m_Normal;
         internal Collider m_Collider;
 
         public float distance
         {
             get { return m_Distance; }
-        }
-
-        public Vector3 point
-        {
-            get { return m_Point; }
-        }
-
-        public Vector3 normal
-        {
-            get { return m_Normal; }
         }
 
         public Collider collider
@@ -118,10 +106,10 @@ namespace UnityEngine
             foreach (Collider c in QueryColliders(layerMask))
             {
                 float limit = found ? hitInfo.m_Distance : maxDistance;
-                if (PhysicsGeometry.Raycast(c.WorldShape(), origin, dir, limit, out float d, out Vector3 n) && (!found || d < hitInfo.m_Distance))
+                if (PhysicsGeometry.Raycast(c.WorldShape(), origin, dir, limit, out float d) && (!found || d < hitInfo.m_Distance))
                 {
                     found = true;
-                    hitInfo = new RaycastHit { m_Distance = d, m_Point = origin + dir * d, m_Normal = n, m_Collider = c };
+                    hitInfo = new RaycastHit { m_Distance = d, m_Collider = c };
                 }
             }
             return found;

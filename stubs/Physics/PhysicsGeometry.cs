@@ -357,21 +357,19 @@ namespace UnityEngine
 
         // ---- raycast (dir unit length); a ray starting inside a shape does not hit it ----
 
-        public static bool Raycast(in Shape s, Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
+        public static bool Raycast(in Shape s, Vector3 origin, Vector3 dir, float maxDistance, out float distance)
         {
             return s.kind == ShapeKind.Box
-                ? RayBox(s, origin, dir, maxDistance, out distance, out normal)
-                : RayRound(s, origin, dir, maxDistance, out distance, out normal);
+                ? RayBox(s, origin, dir, maxDistance, out distance)
+                : RayRound(s, origin, dir, maxDistance, out distance);
         }
 
-        static bool RayBox(in Shape b, Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
+        static bool RayBox(in Shape b, Vector3 origin, Vector3 dir, float maxDistance, out float distance)
         {
             distance = 0f;
-            normal = Vector3.zero;
             Vector3 rel = origin - b.center;
             float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
             int hitAxis = -1;
-            float hitSign = 0f;
             for (int i = 0; i < 3; i++)
             {
                 Vector3 axis = b.Axis(i);
@@ -393,7 +391,6 @@ namespace UnityEngine
                 {
                     tMin = t1;
                     hitAxis = i;
-                    hitSign = d > 0f ? -1f : 1f;
                 }
                 tMax = MathF.Min(tMax, t2);
                 if (tMin > tMax)
@@ -406,14 +403,12 @@ namespace UnityEngine
                 return false;
             }
             distance = tMin;
-            normal = b.Axis(hitAxis) * hitSign;
             return true;
         }
 
-        static bool RayRound(in Shape s, Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
+        static bool RayRound(in Shape s, Vector3 origin, Vector3 dir, float maxDistance, out float distance)
         {
             distance = 0f;
-            normal = Vector3.zero;
             float r = s.radius;
             Vector3 start = s.p0 + (s.p1 - s.p0) * ClosestParamOnSegment(s.p0, s.p1, origin);
             Vector3 inside = origin - start;
@@ -449,10 +444,6 @@ namespace UnityEngine
                 return false;
             }
             distance = best;
-            Vector3 point = origin + dir * best;
-            Vector3 n = point - (s.p0 + (s.p1 - s.p0) * ClosestParamOnSegment(s.p0, s.p1, point));
-            float nl = Len(n);
-            normal = nl > Eps ? n / nl : -dir;
             return true;
         }
 

@@ -1,15 +1,11 @@
 // Stand-in for UnityEngine.Animator (AnimationModule) and ParticleSystem (ParticleSystemModule): state kept, nothing drawn.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
         [SerializeField] private float m_Speed = 1f;
-
-        // Triggers set and not yet consumed; the host takes them out as its "state machine" reacts.
-        [NonSerialized] internal readonly List<string> pendingTriggers = new List<string>();
 
         // Raised on every SetTrigger of any animator, so the host can play the clip's events.
         internal static event Action<Animator, string> TriggerSet;
@@ -22,7 +18,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            if (!pendingTriggers.Contains(name)) pendingTriggers.Add(name);
             TriggerSet?.Invoke(this, name);
         }
     }

@@ -1,18 +1,12 @@
 // Stand-in for UnityEngine.ComputeShader, ComputeBuffer and GraphicsBuffer: the GPU is a device that keeps data and runs nothing.
 using System;
-using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
     public class ComputeShader : Object
     {
-        // Values set, by Shader.PropertyToID id; Dispatch only counts (the kernels' sources are not here).
-        internal readonly Dictionary<int, float> floats = new Dictionary<int, float>();
-        internal readonly Dictionary<int, int> ints = new Dictionary<int, int>();
-        internal readonly Dictionary<(int kernel, int id), ComputeBuffer> buffers = new Dictionary<(int, int), ComputeBuffer>();
-        internal int dispatchCount;
-
+        // The kernels' sources are not here: values set are not kept and Dispatch runs nothing.
         internal ComputeShader(string name)
         {
             this.name = name;
@@ -20,7 +14,6 @@ namespace UnityEngine
 
         public void SetFloat(int nameID, float val)
         {
-            floats[nameID] = val;
         }
 
         public void SetFloat(string name, float val)
@@ -30,12 +23,10 @@ namespace UnityEngine
 
         public void SetInt(int nameID, int val)
         {
-            ints[nameID] = val;
         }
 
         public void SetBuffer(int kernelIndex, int nameID, ComputeBuffer buffer)
         {
-            buffers[(kernelIndex, nameID)] = buffer;
         }
 
         public void SetBuffer(int kernelIndex, string name, ComputeBuffer buffer)
@@ -52,7 +43,6 @@ namespace UnityEngine
 
         public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ)
         {
-            dispatchCount++;
         }
     }
 
@@ -60,25 +50,12 @@ namespace UnityEngine
     public class ComputeBuffer : IDisposable
     {
         private byte[] memory;
-        private readonly int count, stride;
 
         public ComputeBuffer(int count, int stride)
         {
             if (count <= 0) throw new ArgumentException("Attempting to create a zero length compute buffer", nameof(count));
             if (stride <= 0) throw new ArgumentException("Attempting to create a compute buffer with a zero stride", nameof(stride));
-            this.count = count;
-            this.stride = stride;
             memory = new byte[count * stride];
-        }
-
-        internal int Count
-        {
-            get { return count; }
-        }
-
-        internal int Stride
-        {
-            get { return stride; }
         }
 
         public void SetData(Array data)

@@ -53,10 +53,9 @@ namespace UnityEngine.Video
 {
     public class VideoPlayer : Behaviour
     {
-        // Set by the host: whether it starts on awake, the clip's length in seconds, and looping.
+        // Set by the host: whether it starts on awake, and the clip's length in seconds.
         [SerializeField] internal bool playOnAwake = true;
         [SerializeField] internal double clipLength = 0.0;
-        [SerializeField] internal bool isLooping = false;
 
         [NonSerialized] private bool playing;
 
@@ -65,11 +64,6 @@ namespace UnityEngine.Video
         public double length
         {
             get { return clipLength; }
-        }
-
-        internal bool isPlaying
-        {
-            get { return playing; }
         }
 
         public void Play()
@@ -92,18 +86,14 @@ namespace UnityEngine.Video
             playing = false;
         }
 
-        // Video runs in real time; without looping it stops at its end, time holding there.
+        // Video runs in real time and stops at its end, time holding there.
         private void Update()
         {
             if (!playing) return;
             time += Time.unscaledDeltaTime;
             if (time < clipLength) return;
-            if (isLooping && clipLength > 0.0) time %= clipLength;
-            else
-            {
-                time = clipLength;
-                playing = false;
-            }
+            time = clipLength;
+            playing = false;
         }
     }
 }

@@ -78,17 +78,6 @@ namespace UnityEngine
         [SerializeField] private Vector3[] m_Positions = new Vector3[2];
         [SerializeField] private Gradient m_Gradient = new Gradient();
 
-        internal int positionCount
-        {
-            get { return m_Positions.Length; }
-            set { Array.Resize(ref m_Positions, Math.Max(0, value)); }
-        }
-
-        internal Vector3 GetPosition(int index)
-        {
-            return m_Positions[index];
-        }
-
         public void SetPosition(int index, Vector3 position)
         {
             if (index < 0 || index >= m_Positions.Length)
