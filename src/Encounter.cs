@@ -339,12 +339,13 @@ public class Encounter : MonoBehaviour
 
         Debug.Log("Enemy Count " + encounterEnemies.Count);
         // Removed from the list before destruction so the death callback finds nothing left to
-        // remove and no next wave starts.
+        // remove and no next wave starts; each leaves MasterAI's queue as a death would take it out.
         while (encounterEnemies.Count > 0)
         {
             Enemy e = encounterEnemies[0];
             encounterEnemies.Remove(e);
             e.AddHitStun(0.1f);
+            MasterAI.RevokeDelegationPlacement(e);
             Destroy(e.gameObject);
         }
 

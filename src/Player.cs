@@ -255,7 +255,8 @@ public class Player : MonoBehaviour, IHittable
 		bounds = GetComponent<BoxCollider>().size;
 
 		// Adjust scale for swarm double scale. Note that we can set this how we want, but this was an easy generous number.
-		GetComponent<BoxCollider>().size = new Vector3(bounds.x * 20, bounds.y, bounds.z * 2);
+		if (PlayerController.Instance.ActiveControl == PlayerController.ControlType.Swarm)
+			GetComponent<BoxCollider>().size = new Vector3(bounds.x * 20, bounds.y, bounds.z * 2);
 
 		Camera[] cams = FindObjectsOfType<Camera>();
 

@@ -162,6 +162,25 @@ public class EncounterTests
     }
 
     [Fact]
+    public void EnemiesQueuedWhenTheArenaResetsLeaveTheQueueSoTheRerunEngages()
+    {
+        Player player = Level();
+        Enter(player);
+        Play.Wait(2f);
+        player.OnTakeDamage(new DamageData(100f));
+        Image blackout = GameObject.Find("DeathBlackout").GetComponent<Image>();
+        while (blackout.color.a < 1.16f) Play.Wait(1f / 60f); // 0.1 s before the respawn
+        player.transform.position = new Vector3(0f, 0f, 76f);
+        Play.Wait(0.5f); // the wave's enemies queue, then the respawn resets the arena
+        WalkIn(player);
+        Play.Wait(2f);
+        player.transform.position = new Vector3(0f, 0f, 76f);
+        Play.Wait(6f);
+        Assert.True(player.health <= player.healthMax - 2f);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void TheCheckpointFlagRisesAndHealsOnce()
     {
         Player player = Level();
@@ -272,6 +291,20 @@ public class EncounterTests
         Assert.Null(Play.Find<EnemySpawner>());
         Assert.Null(GameObject.Find("Tutorial Fish(Clone)"));
         Assert.NotNull(GameObject.Find("Tutorial Arrow"));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void TheSoloBodyTurnedNearThePracticeFishStaysShortOfTheClearLine()
+    {
+        Player player = Level();
+        player.transform.position = new Vector3(0f, 0f, 29f);
+        Play.Wait(1.5f);
+        player.transform.position = new Vector3(-0.48f, 0f, 36.79f);
+        player.transform.rotation = Quaternion.Euler(0f, 318f, 0f);
+        Play.Wait(0.5f);
+        Assert.NotNull(Play.Find<EnemySpawner>());
+        Assert.NotNull(GameObject.Find("Tutorial Fish(Clone)"));
         Assert.Empty(EngineHost.Errors);
     }
 

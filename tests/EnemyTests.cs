@@ -201,7 +201,7 @@ public class EnemyTests
         Enemy between = Spawn(Enemies.Basic, Vector3.Lerp(spot, player.transform.position, 0.5f), "Between");
         Play.Wait(0.05f);
         between.enabled = false;
-        Play.Wait(2.5f);
+        Play.Wait(3.2f);
         Assert.True(DamageBy("Archer") > 0f);
         Assert.Equal(10f, between.health);
         Play.Wait(0.5f);
