@@ -51,6 +51,16 @@ public class EncounterTests
         }
     }
 
+    // The wave's enemies have swum in; standing among them, the player takes at least two hits in 6 s.
+    static void AssertTheArenaEngages(Player player)
+    {
+        Play.Wait(2f);
+        player.transform.position = new Vector3(0f, 0f, 76f);
+        Play.Wait(6f);
+        Assert.True(player.health <= player.healthMax - 2f);
+        Assert.Empty(EngineHost.Errors);
+    }
+
     static AudioSource Source(string clip)
     {
         return Object.FindObjectsOfType<AudioSource>().First(s => s.clip != null && s.clip.name == clip);
@@ -173,11 +183,7 @@ public class EncounterTests
         player.transform.position = new Vector3(0f, 0f, 76f);
         Play.Wait(0.5f); // the wave's enemies queue, then the respawn resets the arena
         WalkIn(player);
-        Play.Wait(2f);
-        player.transform.position = new Vector3(0f, 0f, 76f);
-        Play.Wait(6f);
-        Assert.True(player.health <= player.healthMax - 2f);
-        Assert.Empty(EngineHost.Errors);
+        AssertTheArenaEngages(player);
     }
 
     [Fact]
@@ -258,11 +264,7 @@ public class EncounterTests
         Play.Wait(0.5f);
         Assert.Null(GameObject.Find("Tutorial Fish(Clone)"));
         Enter(player);
-        Play.Wait(2f);
-        player.transform.position = new Vector3(0f, 0f, 76f);
-        Play.Wait(6f);
-        Assert.True(player.health <= player.healthMax - 2f);
-        Assert.Empty(EngineHost.Errors);
+        AssertTheArenaEngages(player);
     }
 
     [Fact]
