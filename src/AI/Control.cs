@@ -105,8 +105,8 @@ namespace AI
 
 			if (state == NodeState.Failed)
 			{
-				// The failed child is not ended, so its FirstTimeEntry stays false and it will not
-				// Start again on the next run.
+				// The failed child is ended, so it starts afresh on the next run.
+				children[index].End();
 				index = 0;
 				return NodeState.Failed;
 			}
@@ -157,7 +157,8 @@ namespace AI
 
 			if (state == NodeState.Complete)
 			{
-				// The completed child is not ended, so on the next entry Start is skipped for it.
+				// The completed child is ended, so it starts afresh on the next entry.
+				children[index].End();
 				index = 0;
 				return NodeState.Complete;
 			}
@@ -219,6 +220,7 @@ namespace AI
 
 			if (state == NodeState.Failed)
 			{
+				children[index].End();
 				index = 0;
 				return NodeState.Failed;
 			}

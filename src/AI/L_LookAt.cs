@@ -51,8 +51,9 @@ namespace AI
 
         public override TreeNode Clone()
         {
-            // Duration is not passed to the clone, so a cloned node starts with zero.
+            // The constructor takes no duration, so it is copied by hand.
             L_LookAt clone = new L_LookAt(Parent, this.tree);
+            clone.duration = this.duration;
 
             for (int i = 0; i < this.children.Count; i++)
             {

@@ -27,8 +27,8 @@ namespace AI
             get
             {
                 // Vector3.zero doubles as the "not yet chosen" marker, so the point is picked once
-                // and cached; a point lying exactly at the origin would be picked again on every
-                // read.
+                // per run (Start clears it) and cached; a point lying exactly at the origin would be
+                // picked again on every read.
                 if (tPos == Vector3.zero)
                 {
                     targetedPos = GameObject.FindAnyObjectByType<Player>().transform;
@@ -81,8 +81,8 @@ namespace AI
                 testAngle += angleIncrement;
             }
 
-            //Randomly pick one of the open directions
-            int index = openIndex[Random.Range(0, openIndex.Count)];
+            //Randomly pick one of the open directions, or of all of them when none is open
+            int index = openIndex.Count > 0 ? openIndex[Random.Range(0, openIndex.Count)] : Random.Range(0, numDirections);
 
             return firePos + AngleToVector(angleIncrement * index).normalized * radius;
         }
@@ -106,6 +106,7 @@ namespace AI
             // Radius must be set before TargetAnglePos is read below, because the raycast length
             // and the offset both use it.
             radius = Random.Range(radiusMin, radiusMax);
+            tPos = Vector3.zero;
 
             this.tree.bb.UpdateValue("MyTargetPosition", TargetAnglePos);
 

@@ -42,6 +42,12 @@ namespace AI
             if (tree.MyAgent == null)
                 return false;
 
+            // A player that did not exist yet when Start ran is looked up again until it appears.
+            if (player == null)
+                player = Object.FindObjectOfType<Player>();
+            if (player == null)
+                return false;
+
             if (tree.bb.Contains("IsEngaged") && tree.bb.GetBool("IsEngaged"))
                 return false;
 
