@@ -86,11 +86,11 @@ public class AIAgent : MonoBehaviour
         }
         Vector3 desiredVelocity = desiredVector;
         desiredVelocity += avoidVec;
-        Vector3.ClampMagnitude(desiredVelocity, MaxSteerForce);
+        desiredVelocity = Vector3.ClampMagnitude(desiredVelocity, MaxSteerForce);
         // Current velocity is added, so the steer builds on existing motion rather than replacing
         // it.
         desiredVelocity = rb.velocity + desiredVelocity;
-        Vector3.ClampMagnitude(desiredVelocity, moveSpeed); // clamp velocity
+        desiredVelocity = Vector3.ClampMagnitude(desiredVelocity, moveSpeed); // clamp velocity
         outSteerDir = desiredVelocity;
 
         Vector3 newForward;

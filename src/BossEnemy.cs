@@ -293,7 +293,7 @@ public class BossEnemy : Enemy
             actionList.Add(new ActionSystem.PlayAttackTell(this, tellTime, attackPerpPos - tellTime, ActionSystem.ActionGroup.AttackAnimation)); //attack tell
             
             actionList.Add(new ActionSystem.ShowFor(lungeNotifier.gameObject, attackPerpPos + 0.2f));
-            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnLightColor, MasterAI.EnemyWarnHardColor, 0, 1, SetSpinWarnColor, 0.5f, 0.0f, easeType: Easing.EaseType.Sin));
+            actionList.Add(new ActionSystem.ChangeColor(MasterAI.EnemyWarnLightColor, MasterAI.EnemyWarnHardColor, 0, 1, SetLungeWarnColor, 0.5f, 0.0f, easeType: Easing.EaseType.Sin));
 
             actionList.Add(new ActionSystem.MoveForward(
                     moveForce,
@@ -482,8 +482,12 @@ public class BossEnemy : Enemy
         maxHealth = trueHealth;
         bar.offset = new Vector3(1f, 5f, 0);
         bar.UpdateHealthBar(maxHealth, maxHealth, maxHealth);
-        // Drop queued attacks and idle the tree so nothing interrupts the transform.
+        // Drop queued attacks, end the one under way (a jump included) and idle the tree so
+        // nothing interrupts the transform and the power tree attacks afresh.
         actionList.Clear();
+        attacking = false;
+        current_time = 0;
+        middleJump = false;
         InitTree(emptyTree);
         actionList.Add(new ActionSystem.Scale(new Vector3(2, 2, 2), gameObject, 1f, 1f, ActionSystem.ActionGroup.NoGroup, true, Easing.EaseType.EaseOutBounce));
         // Its End calls MakeImmune(false), which also swaps the texture and starts the power tree.
@@ -560,15 +564,18 @@ public class BossEnemy : Enemy
         base.OnTakeDamage(data);
         
 
-        if (data.heavy)
+        // A killing hit only runs OnDeath; the hit logic below is for the living.
+        if (data.heavy && !IsDead)
         {
             clankFXTimer = 0;
             enemyMaterial.SetColor("_Eyes", Color.black);
             PlayDamageAudio(0, 0.2f);
-            // If hit mid-jump, snap to the landing point and reset the flight timer.
+            // If hit mid-jump, snap to the landing point and end the flight, so the jump lands
+            // there once the stun is over.
             if(current_time > 0){
                 actionList.Add(new ActionSystem.Move(end, gameObject, 0.3f, 0)); 
-                current_time = 0; 
+                current_time = fly_time;
+                middleJump = true;
             }
             // Once knocked down, further heavy hits skip stun and knockdown build-up.
             if (!alreadyKnocked)
@@ -589,7 +596,7 @@ public class BossEnemy : Enemy
                 PostKnockDown(data);
             }
         }
-        else if (!data.heavy)
+        else if (!data.heavy && !IsDead)
         {
             
             // Light hits only flash the clank tint; no stun.
@@ -628,6 +635,21 @@ public class BossEnemy : Enemy
         enemyMaterial.SetColor("_Eyes", startColor);
     }
     
+    private void SetLungeWarnColor(Color startColor, float alpha)
+    {
+        startColor.a = alpha;
+        lungeNotifier.color = startColor;
+        if (alpha <= 0)
+        {
+            lungeNotifier.gameObject.SetActive(false);
+        }
+        else
+        {
+            lungeNotifier.gameObject.SetActive(true);
+        }
+        enemyMaterial.SetColor("_Eyes", startColor);
+    }
+
     private void SetLandWarnColor(Color startColor, float alpha)
     {
         startColor.a = alpha;

@@ -362,12 +362,13 @@ public abstract class Enemy : AIAgent, IHittable
             {
                 var mat = ts[i].GetComponent<Renderer>().material;
 
-                // The eye's instance is swapped for the transparent material, so the eye branch
-                // below never matches and the eye fades at the shorter rate.
+                // The eye's instance is swapped for its own copy of the transparent material, so
+                // the fade touches only this enemy's eye and the eye branch below still matches.
                 if (mat == eyeMaterial)
                 {
-                    ts[i].GetComponent<Renderer>().material = transparentMaterial;
-                    mat = transparentMaterial;
+                    eyeMaterial = new Material(transparentMaterial);
+                    ts[i].GetComponent<Renderer>().material = eyeMaterial;
+                    mat = eyeMaterial;
                 }
 
                 if (mat != enemyMaterial)
@@ -686,12 +687,9 @@ public abstract class Enemy : AIAgent, IHittable
             // Throws if attackVoice is empty; the clip plays only when no other attack voice is
             // playing.
             audioEncounter.clip = attackVoice[Random.Range(0, attackVoice.Length)];
-            float standard = audioEncounter.volume;
+            // As with the damage voice, the volume stays set for the playback.
             audioEncounter.volume = volume;
             audioEncounter.PlayDelayed(delay);
-            // The volume goes back to standard right after PlayDelayed, so the custom volume may
-            // not reach the delayed playback.
-            audioEncounter.volume = standard;
 
         }
     }

@@ -293,7 +293,7 @@ public class HeavyEnemy : Enemy
     public override void OnTakeDamage(DamageData data)
     {
         base.OnTakeDamage(data);
-        // The hit logic below still runs after OnDeath.
+        // A killing hit only runs OnDeath; the hit logic below is for the living.
         if (health <= 0)
         {           
             AudioManager.PlayRandom(audioEncounter, deathVoice);
@@ -301,7 +301,7 @@ public class HeavyEnemy : Enemy
         }
 
         // Only heavy hits stagger this enemy; other hits only clank.
-        if (data.heavy)
+        else if (data.heavy)
         {
             clankFXTimer = 0.0f;
             enemyMaterial.SetColor("_Eyes", Color.black);
@@ -309,11 +309,12 @@ public class HeavyEnemy : Enemy
             PlayDamageAudio(0f, 0.2f);
 
             // A heavy hit mid-jump snaps the enemy to the landing spot over 0.3 s and ends the
-            // jump timer.
+            // jump timer, so the jump lands there once the stun is over.
             if (current_time > 0.0f)
             {
                 actionList.Add(new ActionSystem.Move(end, this.gameObject, 0.3f, 0, ActionSystem.ActionGroup.NoGroup, false, Easing.EaseType.Linear));
-                current_time = 0.0f;
+                current_time = fly_time;
+                middleJump = true;
             }
                         
             if (!alreadyKnocked)

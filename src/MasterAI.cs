@@ -208,8 +208,9 @@ public class MasterAI : MonoBehaviour
             }
             singleton.AddAgentToPairList(agent);
         }
-        // The agent leaves the queue even if AddAgent then fails.
-        if (singleton.waitTargetTime <= 0 && singleton.agentProxData.IndexOfValue(agent) <= singleton.stepDepth)
+        // The agent leaves the queue even if AddAgent then fails; one that could not be queued (a
+        // second key at infinity) keeps waiting.
+        if (singleton.waitTargetTime <= 0 && singleton.agentProxData.ContainsValue(agent) && singleton.agentProxData.IndexOfValue(agent) <= singleton.stepDepth)
         {
             singleton.agentProxData.RemoveAt(singleton.agentProxData.IndexOfValue(agent));
             singleton.hasDelegated = true;

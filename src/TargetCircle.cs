@@ -103,13 +103,15 @@ public class TargetCircle
     }
 
     /// <summary>
-    /// Empties rings but leaves hit handlers on the removed enemies.
+    /// Empties rings and takes the hit handlers off the removed enemies.
     /// </summary>
     public void Clear()
     {
         weight = 0;
         for (int i = 0; i < ringList.Count; i++)
         {
+            foreach (AIAgent agent in ringList[i].agents)
+                ((Enemy)agent).onHitAction -= RemoveAgent;
             ringList[i].Clear();
         }
     }

@@ -119,10 +119,43 @@ public class EnemyTests
         Assert.Same(second, await Task.WhenAny(second, Task.Delay(5000)));
         Assert.Equal(MasterAI.TargetingState.Waiting, await second);
         Play.Wait(0.3f);
+        // Asked again once the wait is over, ahead of the first, the second still waits.
+        Assert.Equal(MasterAI.TargetingState.Waiting, MasterAI.TargetPlayer(mid2));
         Assert.Equal(MasterAI.TargetingState.Finished, MasterAI.TargetPlayer(mid1));
         Assert.Equal(MasterAI.TargetingState.Failed, MasterAI.TargetPlayer(mid2));
         MasterAI.StopTargeting(close1);
         Assert.True(MasterAI.CanTargetPlayer(close2));
+    }
+
+    [Fact]
+    public void AHitAfterTheRingsAreResetLeavesTheirCapsWhole()
+    {
+        Play.ToLevel();
+        Play.Find<BasicEnemy>().OnTakeDamage(new DamageData(100f));
+        Enemy first = Spawn(Enemies.Basic, new Vector3(0f, 0f, -30f), "First"), second = Spawn(Enemies.Basic, new Vector3(0f, 0f, 30f), "Second");
+        Play.Wait(0.5f);
+        MasterAI.TargetPlayer(first);
+        Play.Wait(0.3f);
+        Assert.Equal(MasterAI.TargetingState.Finished, MasterAI.TargetPlayer(first));
+        // An encounter's end resets the rings; the enemy that was in one is hit later and comes back.
+        MasterAI.ResetTargeting();
+        first.OnTakeDamage(Hit(1f));
+        MasterAI.TargetPlayer(first);
+        Play.Wait(0.3f);
+        Assert.Equal(MasterAI.TargetingState.Finished, MasterAI.TargetPlayer(first));
+        Assert.False(MasterAI.CanTargetPlayer(second));
+    }
+
+    [Fact]
+    public void AnEnemysSteerIsCappedSoItCurvesTowardAFarPoint()
+    {
+        Play.ToLevel();
+        Enemy heavy = Play.Find<HeavyEnemy>();
+        Rigidbody body = heavy.GetComponent<Rigidbody>();
+        body.velocity = new Vector3(3f, 0f, 0f);
+        heavy.MoveTowards(heavy.transform.position + new Vector3(0f, 0f, 100f), 1f, 3f, false, 0.5f);
+        // The steer (at most 5) adds to the sideways motion, so the new heading is well off the point's.
+        Assert.True(Vector3.Angle(Vector3.forward, body.velocity) > 25f);
     }
 
     [Fact]
@@ -143,6 +176,21 @@ public class EnemyTests
         Assert.True(enemy.transform.position.y > 3f);
         Play.Wait(1f);
         Assert.True(enemy == null);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void EachDyingEnemysEyeFadesItsOwnCopy()
+    {
+        Play.ToLevel();
+        Enemy first = Play.Find<BasicEnemy>();
+        Enemy second = Spawn(Enemies.Basic, new Vector3(0f, 0f, -30f), "Second");
+        Play.Wait(0.1f);
+        first.OnTakeDamage(new DamageData(100f));
+        Play.Wait(2.5f);
+        // The first one's faded eye leaves the next one's whole when it dies.
+        second.OnTakeDamage(new DamageData(100f));
+        Assert.Equal(1f, Build.Find(second.gameObject, "Eyes").GetComponent<MeshRenderer>().material.GetFloat("_Visibility"));
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -320,8 +368,61 @@ public class EnemyTests
             player.health = player.healthMax;
         }
         boss.OnTakeDamage(Hit(100f));
-        Play.Wait(2.5f);
+        Play.Wait(2f);
         Assert.Equal(2f, boss.transform.position.y, 3);
+        // Grown, it attacks afresh: no frame carries it on along the interrupted jump.
+        for (int i = 0; i < 60; i++)
+        {
+            float y = boss.transform.position.y;
+            Play.Wait(1f / 60f);
+            Assert.True(Mathf.Abs(boss.transform.position.y - y) < 1f);
+        }
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    // A boss out of the player's sight, so only the test's calls make it attack.
+    static BossEnemy IdleBoss(out Player player)
+    {
+        player = Play.ToLevel();
+        BossEnemy boss = (BossEnemy)Spawn(Enemies.Boss, new Vector3(0f, 0f, -40f), "Idle Boss");
+        Play.Wait(0.5f);
+        return boss;
+    }
+
+    [Fact]
+    public void TheBossLungeWarnsWithItsLungeSignAndLeavesTheSpinSignHidden()
+    {
+        BossEnemy boss = IdleBoss(out _);
+        GameObject lunge = Build.Find(boss.gameObject, "Lunge Notifier"), spin = Build.Find(boss.gameObject, "Spin Notifier");
+        boss.Attack3();
+        Play.Wait(0.6f);
+        Assert.True(lunge.activeSelf && lunge.GetComponent<SpriteRenderer>().enabled);
+        Assert.False(spin.activeSelf);
+        Play.Wait(1.5f);
+        Assert.False(spin.activeSelf);
+        Assert.False(lunge.GetComponent<SpriteRenderer>().enabled);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void AHeavyHitMidJumpLandsTheBossWhereItAimedWithoutASecondFlight()
+    {
+        BossEnemy boss = IdleBoss(out Player player);
+        player.transform.position = new Vector3(0f, 0f, -30f);
+        boss.Aim();
+        player.transform.position = new Vector3(60f, 0f, 60f);
+        Vector3 end = boss.end;
+        bool flying = boss.Attack2();
+        for (int i = 0; i < 36; i++) { Play.Wait(1f / 60f); flying = boss.Attack2(); }
+        boss.OnTakeDamage(Hit(1f, heavy: true) with { knockbackSpeed = 0f });
+        // The tree polls the jump each frame until it reports done; past the stun the boss stays where it landed.
+        for (int i = 0; i < 120 && flying; i++)
+        {
+            Play.Wait(1f / 60f);
+            flying = boss.Attack2();
+            if (boss.stunTimer <= 0f) Assert.True(Vector3.Distance(end, boss.transform.position) < 1f);
+        }
+        Assert.False(flying);
         Assert.Empty(EngineHost.Errors);
     }
 

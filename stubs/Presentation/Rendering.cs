@@ -139,7 +139,7 @@ namespace UnityEngine
             this.name = name;
         }
 
-        internal Material(Material source)
+        public Material(Material source)
         {
             name = source.name;
             floats = new Dictionary<string, float>(source.floats);
