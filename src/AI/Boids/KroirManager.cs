@@ -18,9 +18,9 @@ namespace AI.Boids
             // Add all the singers
             foreach (Transform child in transform)
             {
-                // A child without a KrillSinger adds null, and StartSingers would then throw on
-                // it.
-                mSingers.Add(child.transform.GetComponent<KrillSinger>());
+                // A child without a KrillSinger (a plain helper object) is skipped.
+                if (child.transform.GetComponent<KrillSinger>() != null)
+                    mSingers.Add(child.transform.GetComponent<KrillSinger>());
             }
         }
 

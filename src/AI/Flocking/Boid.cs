@@ -64,8 +64,8 @@ namespace AI.Flocking
             // Get the initial values of yaw and pitch from the forward direction
             // The range is (-pi, pi)
             wanderYaw = Mathf.Atan2(eulers.x, eulers.z);
-            // Pitch starts equal to yaw, not derived from the forward vector's vertical part.
-            wanderPitch = wanderYaw;
+            // Pitch is the forward vector's elevation above the horizontal plane.
+            wanderPitch = Mathf.Atan2(eulers.y, new Vector3(eulers.x, 0f, eulers.z).magnitude);
         }
 
         void Update()
