@@ -26,6 +26,7 @@ namespace UnityEngine
         [NonSerialized] private bool playing, paused;
         [NonSerialized] private float delayLeft, position;
         [NonSerialized] internal AudioClip lastOneShot;
+        [NonSerialized] internal float lastOneShotVolume;
         [NonSerialized] internal int oneShotCount;
         // The clips of the one-shots played, in order (the host empties it when it shows the screen).
         [NonSerialized] internal readonly List<AudioClip> oneShots = new List<AudioClip>();
@@ -85,6 +86,7 @@ namespace UnityEngine
         {
             if (clip == null) return;
             lastOneShot = clip;
+            lastOneShotVolume = volumeScale;
             oneShotCount++;
             oneShots.Add(clip);
         }
