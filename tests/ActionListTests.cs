@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using ActionSystem;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class ActionListTests
@@ -105,5 +107,79 @@ public class ActionListTests
         Assert.Equal(new[] { "start" }, log);
         list.Update(0.6f);
         Assert.Equal(new[] { "start", "end" }, log);
+    }
+
+    [Fact]
+    public void CancelledSlowAndHitStopGiveBackTheirTime()
+    {
+        Player player = Play.ToLevel();
+        var list = new ActionList();
+        list.Add(new Slow(0.5f, 2f));
+        list.Update(0.1f);
+        list.Clear();
+        Assert.Equal(1f, Time.timeScale);
+        list.Add(new HitStop(player.gameObject, 0.5f, 2f));
+        list.Update(0.1f);
+        Assert.Equal(0.5f, player.actionList.TimeScalar);
+        list.Clear();
+        Assert.Equal(1f, player.actionList.TimeScalar);
+    }
+
+    [Fact]
+    public void ActionsWhoseTargetIsMissingOrDestroyedEndWithoutThrowing()
+    {
+        Play.Boot();
+        var bare = new GameObject("Bare");
+        Image lamp = new GameObject("Lamp").AddComponent<Image>();
+        GameObject body = Build.Obj("Body", null, typeof(Rigidbody));
+        var list = new ActionList();
+        list.Add(new ShowFor(bare, 1f));
+        list.Add(new EnableFor(lamp, 1f, 0f, ActionGroup.KrillAbility));
+        list.Add(new MoveForward(3f, body, 1f, 0f, ActionGroup.AttackAnimation, true));
+        list.Add(new Knockback(bare, 4f, Vector3.forward, 5f, 0f, ActionGroup.KrillMovement));
+        list.Update(0.5f);
+        Object.Destroy(lamp);
+        Object.Destroy(body);
+        Play.Wait(0.1f);
+        list.Update(0.6f);
+        Assert.False(list.ContainsType(typeof(MoveForward)));
+        list.Clear();
+        Assert.True(list.IsEmpty);
+    }
+
+    [Fact]
+    public void TracesKeepTheOffsetTheyStartWith()
+    {
+        Play.Boot();
+        var leader = new GameObject("Leader");
+        var follower = new GameObject("Follower");
+        leader.transform.position = new Vector3(2f, 0f, 0f);
+        leader.transform.rotation = Quaternion.Euler(0f, 30f, 0f);
+        var list = new ActionList();
+        list.Add(new TracePosition(leader, follower, 1f, 5f));
+        list.Add(new TraceRotation(leader, follower, 1f, 5f));
+        list.Update(0.1f);
+        leader.transform.position = new Vector3(5f, 0f, 1f);
+        leader.transform.rotation = Quaternion.Euler(0f, 60f, 0f);
+        list.Update(1f);
+        Assert.Equal(new Vector3(3f, 0f, 1f), follower.transform.position);
+        Assert.Equal(30f, follower.transform.eulerAngles.y, 3);
+    }
+
+    [Fact]
+    public void FilteredLocalMoveAndRotateNoLerpWorkInTheParentsSpace()
+    {
+        Play.Boot();
+        var parent = new GameObject("Parent");
+        parent.transform.position = new Vector3(10f, 0f, 0f);
+        parent.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        var child = new GameObject("Child");
+        child.transform.SetParent(parent.transform, false);
+        var list = new ActionList();
+        list.Add(new LocalMove(new Vector3(0f, 0f, 4f), child, new Vector3(0f, 1f, 1f), 1f));
+        list.Add(new RotateNoLerp(new Vector3(0f, 90f, 0f), child, 1f));
+        list.Update(0.5f);
+        Assert.Equal(new Vector3(0f, 0f, 2f), child.transform.localPosition);
+        Assert.Equal(45f, child.transform.localEulerAngles.y, 3);
     }
 }

@@ -254,6 +254,50 @@ public class SystemsTests
         Assert.Equal(new Vector3(1f, 2f, 3f), target.transform.position);
     }
 
+    // A Move row's blocks in the order of the row's names, as the editor lays them out.
+    static ActionAnimation MoveRow(int row, params (string name, object value)[] values)
+    {
+        ParameterBlock[] blocks = ActionExposer.ParamNames(ActionExposer.Names.Move, row).Select(n => values.First(v => v.name == n).value).Select(v => v switch
+        {
+            GameObject go => new ParameterBlock { parameterType = ParameterBlock.ParameterType.ObjectReference, objRef = go },
+            float f => new ParameterBlock { parameterType = ParameterBlock.ParameterType.Float, floatVal = f },
+            _ => new ParameterBlock { parameterType = ParameterBlock.ParameterType.Vector3, vec3 = (Vector3)v },
+        }).ToArray();
+        return new ActionAnimation { actionName = ActionExposer.Names.Move, constructorIndex = row, duration = 1f, parameters = blocks };
+    }
+
+    [Fact]
+    public void FilteredMoveRowsBuildFilteredMovesAndOtherNamesAreRefused()
+    {
+        Play.Boot();
+        var target = new GameObject("Moved");
+        target.transform.position = new Vector3(0f, 2f, 0f);
+        var list = new ActionList();
+        list.Add(MoveRow(4, ("Target Position", new Vector3(4f, 4f, 4f)), ("Target Object", target), ("Filter", new Vector3(1f, 0f, 1f))).ToAction());
+        list.Update(1f);
+        Assert.Equal(new Vector3(4f, 2f, 4f), target.transform.position);
+        list.Add(MoveRow(6, ("Target Direction", Vector3.right), ("Distance", 3f), ("Target Object", target), ("Filter", new Vector3(1f, 0f, 1f))).ToAction());
+        list.Update(1f);
+        Assert.Equal(new Vector3(7f, 2f, 4f), target.transform.position);
+        ActionAnimation rotate = MoveRow(0, ("Target Position", new Vector3(0f, 90f, 0f)), ("Target Object", target));
+        rotate.actionName = ActionExposer.Names.Rotate;
+        Assert.Throws<System.Exception>(() => rotate.ToAction());
+    }
+
+    [Fact]
+    public void DamageRadiusSpawnsAtItsOffsetAndAOneShotPlaysAtFullVolume()
+    {
+        Play.ToLevel();
+        var owner = new GameObject("Owner");
+        owner.transform.position = new Vector3(5f, 0f, 0f);
+        var list = new ActionList();
+        list.Add(new MakeDamageRadius(owner, 1f, new DamageData(1f), new Vector3(0f, 0f, 2f), Vector3.one, LayerMask.NameToLayer("PlayerHit")));
+        list.Add(new PlayAudio(null, Build.Clip("Ping"), true, 0.1f));
+        list.Update(0.1f);
+        Assert.Equal(new Vector3(5f, 0f, 2f), Play.Find<DamageRadius>().transform.position);
+        Assert.Equal(1f, Source("Placeholder").lastOneShotVolume);
+    }
+
     [Fact]
     public void ActionClassesReachTheirEndValues()
     {

@@ -20,7 +20,14 @@ namespace ActionSystem
         //This function converts the contents of an action animation to an action
         public static Action ToAction(ActionAnimation animation)
         {
-            return Move.CreateAction(animation.GetParameters());
+            switch (animation.actionName)
+            {
+                case Names.Move:
+                    return Move.CreateAction(animation.GetParameters());
+
+                default:
+                    throw new Exception("Action is not set up to be converted");
+            }
         }
 
         /// <summary>

@@ -23,9 +23,9 @@ namespace ActionSystem {
         public override void Start() {
             base.Start();
             // Unity's bool conversion treats a destroyed component as false, so such a target
-            // falls through to altTarg.
+            // falls through to altTarg, which is only set in the GameObject form.
             if (targ) targ.enabled = true;
-            else altTarg.SetActive(true);
+            else if (altTarg) altTarg.SetActive(true);
         }
 
         public override bool Execute(float dt) {
@@ -35,7 +35,7 @@ namespace ActionSystem {
         public override void End() {
             base.End();
             if (targ) targ.enabled = false;
-            else altTarg.SetActive(false);
+            else if (altTarg) altTarg.SetActive(false);
         }
 
         public override void Cancel() {

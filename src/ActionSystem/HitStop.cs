@@ -34,7 +34,7 @@ namespace ActionSystem {
 		public override void End() {
 			base.End();
 			HitstopManager.instance.RemoveHitstop(this);
-			// Only End tells the target its hitstop is over.
+			// End and Cancel both tell the target its hitstop is over.
 			if (hittable != null) {
 				hittable.EndHitstop();
 			}
@@ -51,6 +51,9 @@ namespace ActionSystem {
 		public override void Cancel() {
 			base.Cancel();
 			HitstopManager.instance.RemoveHitstop(this);
+			if (hittable != null) {
+				hittable.EndHitstop();
+			}
 		}
 	}
 }

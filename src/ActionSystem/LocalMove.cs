@@ -95,12 +95,12 @@ namespace ActionSystem {
         public override bool Execute(float dt) {
             if (isFiltering) {
                 // On the filtered path, each axis goes through Interpolate with the filter
-                // component, the target's current world coordinate and the lerped local value.
+                // component, the target's current local coordinate and the lerped local value.
                 Vector3 lerpValue = Vector3.Lerp(startingPosition, targetPosition, PercentDone);
                 Vector3 pos = new Vector3 {
-                    x = Interpolate(EaseType.Linear, filter.x, target.transform.position.x, lerpValue.x),
-                    y = Interpolate(EaseType.Linear, filter.y, target.transform.position.y, lerpValue.y),
-                    z = Interpolate(EaseType.Linear, filter.z, target.transform.position.z, lerpValue.z)
+                    x = Interpolate(EaseType.Linear, filter.x, target.transform.localPosition.x, lerpValue.x),
+                    y = Interpolate(EaseType.Linear, filter.y, target.transform.localPosition.y, lerpValue.y),
+                    z = Interpolate(EaseType.Linear, filter.z, target.transform.localPosition.z, lerpValue.z)
 
                 };
                 target.transform.localPosition = pos;

@@ -3,7 +3,7 @@ using static Easing;
 
 namespace ActionSystem {
 	/// <summary>
-	/// Spawns a DamageRadius at the target's position for the action's duration.
+	/// Spawns a DamageRadius at the offset from the target for the action's duration.
 	/// </summary>
 	public class MakeDamageRadius : TargetedAction {
 		DamageData data;
@@ -61,9 +61,9 @@ namespace ActionSystem {
 				// The owner overrides the sender before the radius copies the data.
 				data.sender = owner;
 			}
-			// Only scale.x is passed, as the radius. The position is fixed at Start and does not
-			// follow the target.
-			hitbox = DamageRadius.GenerateDamageRadius(data, target.transform.position, scale.x, lifetime, layer, false);
+			// Only scale.x is passed, as the radius. The position, the offset in the target's own
+			// space as MakeDamageBox places it, is fixed at Start and does not follow the target.
+			hitbox = DamageRadius.GenerateDamageRadius(data, target.transform.TransformPoint(hitOffset), scale.x, lifetime, layer, false);
 			if (func != null) {
 				hitbox.OnHit += func;
 			}

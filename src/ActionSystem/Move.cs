@@ -34,11 +34,11 @@ namespace ActionSystem
 
             new Type[] { typeof(Vector3), typeof(float), typeof( GameObject) },
 
-            new Type[] { typeof(Vector3), typeof(Vector3), typeof(GameObject) },
+            new Type[] { typeof(Vector3), typeof(GameObject), typeof(Vector3) },
 
             new Type[] { typeof(Vector3), typeof(Vector3), typeof(Vector3), typeof(GameObject) },
 
-            new Type[] { typeof(Vector3), typeof(float), typeof(GameObject), typeof(Vector3) },
+            new Type[] { typeof(Vector3), typeof(float), typeof(Vector3), typeof(GameObject) },
 
         };
 
@@ -52,11 +52,11 @@ namespace ActionSystem
 
             new string[]{"Target Direction", "Distance", "Target Object" },
 
-            new string[]{ "Target Position", "Filter", "Target Object" },
+            new string[]{ "Target Position", "Target Object", "Filter" },
 
             new string[]{ "Target Position", "Start Position", "Filter", "Target Object"},
 
-            new string[]{"Target Direction", "Distance", "Target Object", "Filter" }
+            new string[]{"Target Direction", "Distance", "Filter", "Target Object" }
         };
 
         public static string[] ConstructorNames => new string[]

@@ -20,7 +20,7 @@ namespace ActionSystem {
         }
 
         public override bool Execute(float dt) {
-            if (target == null) { return false; }
+            if (target == null) { return true; }
             return IsDone;
         }
 
@@ -29,6 +29,7 @@ namespace ActionSystem {
         /// </summary>
         public override void End() {
             base.End();
+            if (target == null) { return; }
             target.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 0);
         }
     }

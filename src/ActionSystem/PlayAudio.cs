@@ -17,6 +17,7 @@ namespace ActionSystem
             source = src;
             myClip = clip;
             isOneShotClip = isOneShot;
+            volume = 1;
         }
 
         public PlayAudio(AudioSource src, AudioClip clip, bool isOneShot, float duration, float vol, float delay = 0, ActionGroup group = ActionGroup.NoGroup, bool isBlocking = false) :
@@ -33,7 +34,7 @@ namespace ActionSystem
             base.Start();
 
             // A one-shot goes through AudioManager at the stored volume. The constructor without
-            // vol leaves the volume at 0.
+            // vol plays it at full volume.
             if (isOneShotClip)
             {
                 AudioManager.Instance.PlayOneShot(myClip, volume);

@@ -22,21 +22,21 @@ namespace ActionSystem {
         public RotateNoLerp(Vector3 targetRotation, GameObject target, float dur, float delay = 0, ActionGroup group = ActionGroup.NoGroup, bool isBlock = false, EaseType easeType = EaseType.Linear)
         : base(dur, delay, group, isBlock, easeType, target) {
             end = targetRotation;
-            start = target.transform.rotation.eulerAngles;
+            start = target.transform.localRotation.eulerAngles;
             useCurrent = true;
         }
 
         public override void Start() {
             base.Start();
             if (useCurrent) {
-                // The start is read from world rotation, while Execute writes localRotation.
-                start = target.transform.rotation.eulerAngles;
+                // The start is read from localRotation, which Execute writes.
+                start = target.transform.localRotation.eulerAngles;
             }
         }
 
         public override bool Execute(float dt) {
-            // A destroyed target reports not done rather than throwing.
-            if (target == null) { return false; }
+            // A destroyed target reports done rather than throwing.
+            if (target == null) { return true; }
             Vector3 currentEuler = start + (end - start) * PercentDone;
             target.transform.localRotation = Quaternion.Euler(currentEuler.x, currentEuler.y, currentEuler.z);
             var t = IsDone;

@@ -26,6 +26,7 @@ namespace ActionSystem {
                 spriteRenderer = target.transform.GetComponent<SpriteRenderer>();
                 if (spriteRenderer == null) {
                     image = target.transform.GetComponent<UnityEngine.UI.Image>();
+                    if (image == null) return;
                     image.enabled = true;
                     isImage = true;
                     return;

@@ -28,7 +28,7 @@ namespace ActionSystem {
 
 		public override void End() {
 			base.End();
-			// End always restores normal speed.
+			// End, like Cancel, restores normal speed.
 			Time.timeScale = 1;
 		}
 
@@ -43,6 +43,7 @@ namespace ActionSystem {
 
 		public override void Cancel() {
 			base.Cancel();
+			Time.timeScale = 1;
 		}
 	}
 }

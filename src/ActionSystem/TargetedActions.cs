@@ -70,10 +70,10 @@ namespace ActionSystem
             base.Cancel();
             
             // When movement is not handed back to the player, the body is left moving at the end
-            // speed. This branch reads rb, so a target without a Rigidbody will throw on cancel.
+            // speed. A target without a Rigidbody is skipped, as in Execute.
             if (pRef && shouldMoveWhenDone)
                 pRef.LastMovementChange(false);
-            else
+            else if (rb != null)
                 rb.velocity = endForce * dir.normalized;
         }
     }

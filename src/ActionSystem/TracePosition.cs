@@ -16,13 +16,13 @@ namespace ActionSystem {
         public override void Start() {
             base.Start();
             // The offset is captured at Start and kept for the whole action.
-            offset = traceTarget.transform.position - target.transform.position;
+            offset = target.transform.position - traceTarget.transform.position;
         }
 
         public override bool Execute(float dt) {
-            // dt is the lerp factor, so each frame closes that fraction of the gap. For example,
-            // dt 0.016 closes 1.6%.
-            target.transform.position = Vector3.Lerp(target.transform.position, traceTarget.transform.position + offset, dt);
+            // dt times lerpSpeed is the lerp factor, so each frame closes that fraction of the gap.
+            // For example, dt 0.016 at speed 1 closes 1.6%.
+            target.transform.position = Vector3.Lerp(target.transform.position, traceTarget.transform.position + offset, dt * lerpSpeed);
             return IsDone;
         }
     }

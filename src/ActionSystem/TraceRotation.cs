@@ -16,13 +16,13 @@ namespace ActionSystem {
         public override void Start() {
             base.Start();
             // The offset is taken between world Euler angles at Start.
-            offset = traceTarget.transform.rotation.eulerAngles - target.transform.rotation.eulerAngles;
+            offset = target.transform.rotation.eulerAngles - traceTarget.transform.rotation.eulerAngles;
         }
 
         public override bool Execute(float dt) {
-            // The Euler values are lerped by dt each frame, so angles near the 0/360 wrap can
-            // swing the long way.
-            Vector3 euler = Vector3.Lerp(target.transform.rotation.eulerAngles, traceTarget.transform.rotation.eulerAngles + offset, dt);
+            // The Euler values are lerped by dt times lerpSpeed each frame, so angles near the 0/360
+            // wrap can swing the long way.
+            Vector3 euler = Vector3.Lerp(target.transform.rotation.eulerAngles, traceTarget.transform.rotation.eulerAngles + offset, dt * lerpSpeed);
             target.transform.rotation = Quaternion.Euler(euler);
             return IsDone;
         }

@@ -29,7 +29,7 @@ namespace ActionSystem
             float xPos = UnityEngine.Random.Range(-shakeAmp, shakeAmp);
             float yPos = UnityEngine.Random.Range(-shakeAmp, shakeAmp);
 
-            Vector3 currentPosition = basePosition + new Vector3(xPos, yPos, basePosition.z);
+            Vector3 currentPosition = basePosition + new Vector3(xPos, yPos, 0);
 
             target.localPosition = currentPosition;
 

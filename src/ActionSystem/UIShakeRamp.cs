@@ -32,7 +32,7 @@ namespace ActionSystem
             float yPos = UnityEngine.Random.Range(-shakeValue, shakeValue);
 
 
-            Vector3 currentPosition = basePosition + new Vector3(xPos, yPos, basePosition.z);
+            Vector3 currentPosition = basePosition + new Vector3(xPos, yPos, 0);
 
             target.localPosition = currentPosition;
 
