@@ -19,10 +19,10 @@ public class ChangeSceneOnTimer : MonoBehaviour
         if (canChange)
         {
             changeTime -= Time.deltaTime;
-            // Once the time is spent, this keeps calling LoadScene every frame until the scene
-            // unloads.
+            // Once the time is spent, LoadScene is called once.
             if (changeTime <= 0 )
             {
+                canChange = false;
                 LoadScene();
             }
         }

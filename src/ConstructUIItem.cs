@@ -90,7 +90,7 @@ public class ConstructUIItem : MonoBehaviour
     SetFill(newScale);
     if (newScale >= 0.75f)
     {
-      constructImage.rectTransform.sizeDelta = Vector2.Lerp(smallSize, largeSize, newScale);
+      constructImage.rectTransform.sizeDelta = Vector2.Lerp(smallSize, largeSize, (newScale - 0.75f) * 4f);
     }
   }
 }

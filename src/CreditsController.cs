@@ -119,8 +119,9 @@ public class CreditsController : MonoBehaviour
             if (Time.timeScale > 0) {
                 delay -= Time.deltaTime; }
 
-        // Returns to the menu once the video has reached its end.
-        if (videoRef.time >= videoRef.length)
+        // Returns to the menu once the video has reached its end; its length reads 0 until the
+        // video is prepared.
+        if (videoRef.length > 0 && videoRef.time >= videoRef.length)
         {
             pauseRef.ReturnMainMenu();
         }

@@ -24,10 +24,10 @@ public class EndGameTransition : MonoBehaviour
         {
             return;
         }
-        // Once the timer reaches zero, LoadScenes is called again every frame.
+        // Once the timer reaches zero, LoadScenes is called once.
         if (timeToTransition <= 0)
         {
-
+            canChange = false;
             creditsSceneGroup.LoadScenes();
         }
         else

@@ -4,7 +4,8 @@ public class MainMenuMusicController : MonoBehaviour
 {
     AudioSource src;
 
-    void Start()
+    // Awake, since a focus callback can come before Start.
+    void Awake()
     {
         src = GetComponent<AudioSource>();
     }

@@ -188,8 +188,9 @@ public class PauseSystem : MonoBehaviour {
 	private void HandleBack(InputAction.CallbackContext a) {
 		// Handle the submenus
 		if (settingsOpened) {
-			// Back closes the innermost open layer first: settings, then controls, then the
-			// confirm dialog, then the pause menu.
+			// Back closes the innermost open layer first: settings, then controls; on the confirm
+			// dialog it does what No does (the main menu again, or the game resumed); else it
+			// closes the pause menu.
 			BackButtonClicked();
 			return;
 		}
@@ -322,6 +323,8 @@ public class PauseSystem : MonoBehaviour {
 
 	public void ResumeGame()
 	{
+		// Resuming from the quit confirmation closes it first, or TryPause would refuse.
+		confirmOpened = false;
         // Resume (Unpause)
 		TryPause();
 		

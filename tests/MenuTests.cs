@@ -156,12 +156,21 @@ public class MenuTests
         Assert.Null(Obj("How To Play Menu"));
         Play.Do("click Quit Game");
         Assert.NotNull(Obj("Pause Confirmation Quit"));
+        // Back on the confirmation resumes the game, as its No does.
         Play.Do("back");
-        Assert.Null(Obj("Pause Confirmation Quit"));
-        Assert.True(Obj("Pause Menu").activeSelf);
-        Assert.Equal(0f, Time.timeScale);
-        Assert.Equal(ControlType.Menu, Control);
-        Play.Do("back");
+        Assert.Null(Obj("Pause Menu"));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(ControlType.Solo, Control);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void NoOnThePauseQuitConfirmationResumesTheGame()
+    {
+        Level();
+        Play.Do("pause");
+        Play.Do("click Quit Game");
+        Play.Do("click Pause No");
         Assert.Null(Obj("Pause Menu"));
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(ControlType.Solo, Control);

@@ -58,12 +58,14 @@ namespace UnityEngine.Video
         [SerializeField] internal double clipLength = 0.0;
 
         [NonSerialized] private bool playing;
+        [NonSerialized] private bool prepared;
 
         public double time { get; set; }
 
+        // As in Unity, the length reads 0 until the player has prepared the clip.
         public double length
         {
-            get { return clipLength; }
+            get { return prepared ? clipLength : 0.0; }
         }
 
         public void Play()
@@ -86,10 +88,16 @@ namespace UnityEngine.Video
             playing = false;
         }
 
-        // Video runs in real time and stops at its end, time holding there.
+        private void LateUpdate()
+        {
+            if (playing) prepared = true;
+        }
+
+        // Preparing takes the first frame of play; then video runs in real time and stops at its
+        // end, time holding there.
         private void Update()
         {
-            if (!playing) return;
+            if (!playing || !prepared) return;
             time += Time.unscaledDeltaTime;
             if (time < clipLength) return;
             time = clipLength;
