@@ -62,6 +62,9 @@ public class ArenaCrown : MonoBehaviour
                         // one step above the last.
                         nextCrownOffset += topCrown.nextCrownOffset;
                     }
+                    // The crown becomes the top as it is picked up, so a crown picked up while this
+                    // one flies rests one step above it.
+                    topCrown = this;
                     state = CrownState.Approaching;
                     AudioManager.Instance.PlaySound("Crown Pick Up 3", 0);
                     return;
@@ -76,9 +79,6 @@ public class ArenaCrown : MonoBehaviour
         if (timeElapsed >= duration)
         {
             state = CrownState.Resting;
-            // The crown becomes the top only once it rests, so two crowns picked up mid-flight
-            // share the same offset.
-            topCrown = this;
             transform.parent = targetPos;
             // This snaps to the exact stacked height in the player's local space, after which the
             // crown moves with the player.

@@ -46,8 +46,9 @@ public class CheckpointManager : MonoBehaviour
             respawnLeft -= Time.deltaTime;
             // Fades to black over respawnTime - 0.5 seconds. For example, with respawnTime 3,
             // alpha reaches 1 after 2.5 s and exceeds 1 for the last half second. A respawnTime of
-            // 0.5 would divide by zero.
-            blackout.color = new Color(0, 0, 0, (respawnTime - respawnLeft) / (respawnTime - 0.5f));
+            // 0.5 would divide by zero. A scene without the blackout respawns without the fade.
+            if (blackout)
+                blackout.color = new Color(0, 0, 0, (respawnTime - respawnLeft) / (respawnTime - 0.5f));
             if (respawnLeft <= 0)
             {
                 gameObject.transform.position = currentCheckpoint;

@@ -55,12 +55,12 @@ public class CutScenes : MonoBehaviour
     void Update()
     {
         if (thisIsPlaying) {
-            // Any key or face or start button ends the cutscene and restores the time scale, HUD,
-            // player and flock.
+            // A new press of any key or face or start button ends the cutscene and restores the time
+            // scale, HUD, player and flock.
             if (Input.anyKeyDown ||
-                (Gamepad.current != null && (Gamepad.current.buttonNorth.isPressed || Gamepad.current.buttonSouth.isPressed
-                                             || Gamepad.current.buttonEast.isPressed || Gamepad.current.buttonWest.isPressed
-                                             || Gamepad.current.startButton.isPressed))
+                (Gamepad.current != null && (Gamepad.current.buttonNorth.wasPressedThisFrame || Gamepad.current.buttonSouth.wasPressedThisFrame
+                                             || Gamepad.current.buttonEast.wasPressedThisFrame || Gamepad.current.buttonWest.wasPressedThisFrame
+                                             || Gamepad.current.startButton.wasPressedThisFrame))
                ) {
                 Time.timeScale = 1.0f;
                 if (UIBlock)

@@ -91,8 +91,9 @@ public class Dividers : MonoBehaviour
     {
         for (int i = 0; i < dividerObjects.Length; i++)
         {
-            // Reset puts positions back but does not re-enable colliders turned off by Fall.
+            // Reset puts positions back and re-enables the colliders turned off by Fall.
             dividerObjects[i].transform.position = initialPositions[i];
+            dividerObjects[i].GetComponentInChildren<Collider>().enabled = true;
         }
         Hide();
     }

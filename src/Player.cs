@@ -924,7 +924,8 @@ public class Player : MonoBehaviour, IHittable
 		OnHealthChange(1000);
 		OnKrillChange(1000);
 		var img = GetComponent<CheckpointManager>().blackout;
-		actionList.Add(new ActionSystem.ShiftImage(Color.black, Color.clear, img, 1.0f, 0f, ActionSystem.ActionGroup.NoGroup, false, Easing.EaseType.Cubic));
+		if (img)
+			actionList.Add(new ActionSystem.ShiftImage(Color.black, Color.clear, img, 1.0f, 0f, ActionSystem.ActionGroup.NoGroup, false, Easing.EaseType.Cubic));
 	}
 
 	/// <summary>

@@ -193,6 +193,10 @@ public class TutorialTaskManager : MonoBehaviour
         {
           taskList.Dequeue().RemoveTask();
         }
+        waitingForTaskRemoval = false;
+        // The cancelled removal would have turned the text white again; this does it once the
+        // 0.5 s green tint has run.
+        actionList.Add(new ActionSystem.TextColorChange(Color.white, Color.white, tutorialTextBox, 0, 0.5f, ActionSystem.ActionGroup.NoGroup, false, Easing.EaseType.Linear));
       }
     }
   }
@@ -308,10 +312,10 @@ public class TutorialTask
       atlasName = "Keyboard_sheet_tiled";
     }
     int index = text.IndexOf("{");
-    int indexEnd = text.IndexOf("}");
+    // The closing brace is looked for after the opening one, so a } earlier in the text is kept.
+    int indexEnd = text.IndexOf("}", index);
     int difference = (indexEnd - index);
-    // A } before { or "{}" adjacent leaves text unchanged; GetFullText's loop then never ends if
-    // both braces remain.
+    // No } after the { leaves text unchanged.
     if (indexEnd - index <= 0)
     {
       return text;
@@ -328,8 +332,8 @@ public class TutorialTask
   public string GetFullText()
   {
     string text = taskText;
-    // Repeats until no brace pair is left, one placeholder per pass.
-    while (text.Contains('{') && text.Contains('}'))
+    // Repeats until no { with a } after it is left, one placeholder per pass.
+    while (text.Contains('{') && text.IndexOf('}', text.IndexOf('{')) != -1)
     {
       text = ParseText(text);
     }
@@ -375,11 +379,11 @@ public class TutorialTaskSender : MonoBehaviour
 
   public void SendTasksToManager()
   {
-    // Sends its tasks only once however many times it is called.
-    if (!hasBeenSent)
+    // Sends its tasks only once however many times it is called, and only to a task manager.
+    TutorialTaskManager manager = FindObjectOfType<TutorialTaskManager>();
+    if (!hasBeenSent && manager)
     {
       hasBeenSent = true;
-      TutorialTaskManager manager = FindObjectOfType<TutorialTaskManager>();
       foreach (PlayerTutorialTaskControls controls in playerTaskControls)
       {
         PlayerTutorialTask task = new PlayerTutorialTask(controls);

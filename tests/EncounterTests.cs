@@ -172,6 +172,18 @@ public class EncounterTests
     }
 
     [Fact]
+    public void DyingInASceneWithoutTheBlackoutStillRespawns()
+    {
+        Player player = Level();
+        player.GetComponent<CheckpointManager>().blackout = null; // what the lookup gives when "DeathBlackout" is missing
+        player.OnTakeDamage(new DamageData(100f));
+        Play.Wait(5.5f);
+        Assert.False(player.dead);
+        Assert.Equal(player.healthMax, player.health);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void EnemiesQueuedWhenTheArenaResetsLeaveTheQueueSoTheRerunEngages()
     {
         Player player = Level();
@@ -219,6 +231,23 @@ public class EncounterTests
         Play.Wait(1f);
         Assert.All(walls, w => Assert.Equal(-10f, w.transform.position.y, 2));
         Assert.All(walls, w => Assert.False(w.GetComponent<Collider>().enabled));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void DividersRaisedAgainAfterADeathBlockOnceMore()
+    {
+        Player player = Level();
+        Encounter encounter = Enter(player);
+        GameObject[] walls = { GameObject.Find("Entrance Divider"), GameObject.Find("Exit Divider") };
+        Clear(encounter);
+        Play.Wait(1f);
+        player.OnTakeDamage(new DamageData(100f));
+        Play.Wait(5.5f); // the death resets the dividers and the arena
+        WalkIn(player);
+        Play.Wait(1f);
+        Assert.All(walls, w => Assert.Equal(0f, w.transform.position.y, 2));
+        Assert.All(walls, w => Assert.True(w.GetComponent<Collider>().enabled));
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -294,6 +323,37 @@ public class EncounterTests
         Assert.Null(GameObject.Find("Tutorial Fish(Clone)"));
         Assert.NotNull(GameObject.Find("Tutorial Arrow"));
         Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void ATutorialClearedWhileItsPromptTurnsGreenLetsLaterPromptsPassInWhite()
+    {
+        Player player = Level();
+        TutorialTaskManager tutorial = Play.Find<TutorialTaskManager>();
+        Play.Wait(1.2f);
+        Play.Do("move 0 1");
+        Play.Wait(0.3f);
+        Play.Do("move 0 0");
+        player.transform.position = new Vector3(0f, 0f, 29f);
+        Play.Wait(0.1f);
+        player.transform.position = new Vector3(0f, 0f, 45f); // within the second the green prompt waits
+        Play.Wait(0.5f);
+        Enter(player);
+        Play.Wait(0.5f);
+        Assert.Equal("Clear the ring!", Text("Tutorial Text"));
+        Assert.Equal(Color.white, GameObject.Find("Tutorial Text").GetComponent<TMP_Text>().color);
+        Play.Wait(6f);
+        Assert.True(tutorial.IsEmpty());
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void APromptWithABraceBeforeItsControlStillGetsTheControlSprite()
+    {
+        Play.Boot();
+        var text = System.Threading.Tasks.Task.Run(() => new TutorialTask("Smile :} and press {0}").GetFullText());
+        Assert.True(text.Wait(2000)); // the text is parsed, not looped over for ever
+        Assert.Equal("Smile :} and press <sprite=\"Keyboard_sheet_tiled\" index=0>", text.Result);
     }
 
     [Fact]
