@@ -65,6 +65,7 @@ public class AudioManager : MonoBehaviour
     ActionList al = new ActionList();
     AudioSource currentMusicSource;
     float focusVolume;
+    float themeVolume;
 
     /// <summary>
     /// Converts a string name to its associated source key value. If the sound doesn't exist in the source list,
@@ -431,8 +432,18 @@ public class AudioManager : MonoBehaviour
         }
 
         // The level theme is muted while the overkrill track plays, then faded back to this
-        // captured level.
-        float normalVol = audioSources[key].volume;
+        // captured level. An overkrill started while one still runs takes over from it: the
+        // earlier fades and end call are dropped, its track stops, and the theme's level stays the
+        // one captured before it.
+        if (currentMusicSource != null)
+        {
+            al.Clear();
+            currentMusicSource.Stop();
+        }
+        else
+        {
+            themeVolume = audioSources[key].volume;
+        }
         audioSources[key].volume = 0;
 
         audioSources[music].Play();
@@ -446,7 +457,7 @@ public class AudioManager : MonoBehaviour
         // Both fades wait musDuration before starting, so the swap happens in the last 15% of the
         // duration.
         al.Add(new AudioFadeAction(audioSources[music], 0, blendDuration, musDuration));
-        al.Add(new AudioFadeAction(audioSources[key], normalVol, blendDuration, musDuration));
+        al.Add(new AudioFadeAction(audioSources[key], themeVolume, blendDuration, musDuration));
         // The end callback stops the overkrill source and clears currentMusicSource so focus
         // handling no longer touches it.
         al.Add(new Call(endEvent, musDuration + blendDuration));

@@ -60,9 +60,9 @@ public class DataPointFloat : DataPoint
     }
 
     public override string ExportData() {
-        // float.ToString follows the current culture, so a comma decimal separator would break the
-        // CSV columns.
-        return (name + "," + data.ToString() + "," + mGroup + "," + mAdditionalInfo);
+        // Written in the invariant culture, so a comma decimal separator cannot break the CSV
+        // columns.
+        return (name + "," + data.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + mGroup + "," + mAdditionalInfo);
     }
 }
 
@@ -115,7 +115,7 @@ public class DataPointAverageFloat : DataPoint
         }
         if (data.Count > 0)
             total = total / data.Count;
-        return (name + "," + total.ToString() + "," + mGroup + "," + mAdditionalInfo);
+        return (name + "," + total.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + mGroup + "," + mAdditionalInfo);
     }
 }
 
@@ -147,6 +147,6 @@ public class DataPointTimer : DataPoint
     }
 
     public override string ExportData() {
-        return (name + "," + data.ToString() + "," + mGroup + "," + mAdditionalInfo);
+        return (name + "," + data.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + mGroup + "," + mAdditionalInfo);
     }
 }

@@ -108,7 +108,7 @@ public static class Easing
         if (x == 0) return 0;
         if (x == 1) return 1;
         float c4 = (2 * Mathf.PI) / 3;
-        return Mathf.Pow(2, 10 * x - 10) * Mathf.Sin((x * 10 - 10.75f) * c4) + 1;
+        return Mathf.Pow(2, -10 * x) * Mathf.Sin((x * 10 - 0.75f) * c4) + 1;
     }
     public static Vector3 Interpolate(EaseType interpolateType, float percent, Vector3 min, Vector3 max)
     {

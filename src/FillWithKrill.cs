@@ -78,7 +78,7 @@ public class FillWithKrill : MonoBehaviour
 			// A NaN from the shader is replaced by the boid's current transform value instead of
 			// being applied.
 			if (krillData[i].curPos.IsNaN())
-				krillData[i].curPos = boids[i].position;
+				krillData[i].curPos = boids[i].localPosition;
 			else
 				boids[i].localPosition = krillData[i].curPos + krillData[i].sinOffset;
 
@@ -111,7 +111,7 @@ public class FillWithKrill : MonoBehaviour
 		for(int i = 0; i < boids.Count; i++)
 		{
 			krillData[i].curPos = boids[i].localPosition;
-			krillData[i].voxelPos = this.transform.TransformPoint(voxels[i]);
+			krillData[i].voxelPos = voxels[i];
 			krillData[i].spherePoint = Vector3.zero;
 			krillData[i].sinOffset = Vector3.zero;
 

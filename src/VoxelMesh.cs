@@ -10,11 +10,8 @@ using Cinemachine.Utility;
 [CreateAssetMenu(fileName = "VoxelMesh", menuName = "CustomAssets/VoxelMesh")]
 public class VoxelMesh : ScriptableObject
 {
-    /// <summary>
-    /// SerializeReference on UnityEngine.Object fields stores them as normal asset references.
-    /// </summary>
-    [SerializeReference] public Mesh meshToVoxelize;
-    [SerializeReference] public Material viewMaterial;
+    [SerializeField] public Mesh meshToVoxelize;
+    [SerializeField] public Material viewMaterial;
     [SerializeField, Range(10, 100)] public int resolution = 10;
 
     /// <summary>
@@ -80,10 +77,10 @@ public class VoxelMesh : ScriptableObject
         trueMeshBounds.SetMinMax(min, max);
 
         // Worked example for the 4×2×1 mesh: 10×5×3 cells. The last z layer runs past the bounds
-        // by 0.2.
-        int width = Mathf.CeilToInt(size.x / voxelSize);
-        int height = Mathf.CeilToInt(size.y / voxelSize);
-        int depth = Mathf.CeilToInt(size.z / voxelSize);
+        // by 0.2. A flat side, as a plane's, still gets one layer.
+        int width = Mathf.CeilToInt(Mathf.Max(size.x / voxelSize, 1));
+        int height = Mathf.CeilToInt(Mathf.Max(size.y / voxelSize, 1));
+        int depth = Mathf.CeilToInt(Mathf.Max(size.z / voxelSize, 1));
 
         Debug.Log($"Width: {width}");
         Debug.Log($"Height: {height}");

@@ -85,7 +85,9 @@ public class Voxelize : MonoBehaviour
         int z = Mathf.CeilToInt(meshExtent.z / voxelHalfSize);
 
         BoxCollider voxelCollider = gameObject.AddComponent<BoxCollider>();
-        voxelCollider.size = new Vector3(voxelHalfSize, voxelHalfSize, voxelHalfSize) * 2.0f;
+        // The box takes the object's scale, so its size is divided by it to keep world-sized cells.
+        Vector3 scale = transform.lossyScale;
+        voxelCollider.size = new Vector3(voxelHalfSize / scale.x, voxelHalfSize / scale.y, voxelHalfSize / scale.z) * 2.0f;
         voxelCollider.center = Vector3.zero;
 
         for (int i = 0; i < x; i++)
@@ -159,6 +161,11 @@ public class Voxelize : MonoBehaviour
 
     public Vector3[] GetVoxels(int howMany = 0)
     {
+        // With no voxels found, or before CreateVoxels has run, the result is empty.
+        if (voxels == null || voxels.Count == 0)
+        {
+            return new Vector3[0];
+        }
         // Zero or less returns all voxels.
         if(howMany <= 0)
         {

@@ -83,6 +83,22 @@ public class SystemsTests
     }
 
     [Fact]
+    public void OverkrillMusicStartedAgainTakesOverAndStillFadesTheThemeBack()
+    {
+        Play.ToLevel();
+        AudioSource[] tracks = new[] { "RP05-EatMyDust-JDoe", "HD02-BanjoTime-ASmith", "GM05-GrittyGuitarBlues-JDoe" }.Select(Source).ToArray();
+        AudioManager.Instance.PlayOverkrillMusic(2f);
+        Play.Wait(1f);
+        AudioManager.Instance.PlayOverkrillMusic(2f);
+        Play.Wait(1.2f);
+        Assert.Single(tracks, s => s.isPlaying);
+        Play.Wait(1f);
+        Assert.DoesNotContain(tracks, s => s.isPlaying);
+        Assert.Equal(0.2f, Source("Level Theme").volume, 3);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void LosingFocusPausesTheThemeAndMutesOverkrillUntilFocusReturns()
     {
         Play.ToLevel();
@@ -316,6 +332,13 @@ public class SystemsTests
         Assert.False(parent);
     }
 
+    [Fact]
+    public void EaseOutElasticOvershootsEarlyThenSettles()
+    {
+        Assert.Equal(1.25f, Easing.Interpolate(Easing.EaseType.EaseOutElastic, 0.1f), 3);
+        Assert.Equal(1f, Easing.Interpolate(Easing.EaseType.EaseOutElastic, 0.9f), 2);
+    }
+
     // ---- boids ----
 
     [Fact]
@@ -449,6 +472,30 @@ public class SystemsTests
         Assert.Equal(Systems.DebugArea + new Vector3(0f, 1f, 3f), voxelizer.transform.position);
         Play.Wait(0.02f);
         Assert.Null(voxelizer.GetComponent<Collider>());
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void AFlatQuadVoxelizesIntoOneLayerOfCells()
+    {
+        Play.Boot();
+        var quad = new Mesh("Quad");
+        quad.vertices = new[] { new Vector3(-0.5f, 0f, -0.5f), new Vector3(0.5f, 0f, -0.5f), new Vector3(-0.5f, 0f, 0.5f), new Vector3(0.5f, 0f, 0.5f) };
+        quad.triangles = new[] { 0, 2, 3, 0, 3, 1 };
+        VoxelMesh voxels = Build.Asset(() => new VoxelMesh { meshToVoxelize = quad });
+        voxels.CalculateVoxels();
+        Assert.Equal(100, voxels.GetVoxelCount());
+    }
+
+    [Fact]
+    public void VoxelizeByPhysicsKeepsWorldSizedCellsOnAScaledObject()
+    {
+        Play.ToLevel();
+        GameObject voxelizer = GameObject.Find("Voxelizer");
+        voxelizer.transform.localScale = Vector3.one * 0.55f; // 0.55 wide: the second cell of 0.5 holds its last 0.05
+        Voxelize physics = voxelizer.GetComponent<Voxelize>();
+        physics.CreateVoxels();
+        Assert.Equal(8, physics.GetVoxels().Length);
         Assert.Empty(EngineHost.Errors);
     }
 
