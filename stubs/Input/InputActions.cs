@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
+using UnityEngine.InputSystem.Utilities;
 
 namespace UnityEngine.InputSystem
 {
@@ -96,6 +97,12 @@ namespace UnityEngine.InputSystem
             return null;
         }
 
+        // True while any of its actions is enabled.
+        public bool enabled
+        {
+            get { return actions.Exists(a => a.enabled); }
+        }
+
         public void Enable()
         {
             foreach (InputAction action in actions) action.Enable();
@@ -140,6 +147,11 @@ namespace UnityEngine.InputSystem
         }
 
         public string name { get; }
+
+        public InputActionMap actionMap
+        {
+            get { return map; }
+        }
 
         public bool enabled
         {
@@ -272,9 +284,11 @@ namespace UnityEngine.InputSystem
 
     public static class InputActionRebindingExtensions
     {
-        // No rebinding happens here: the operation keeps its settings and does nothing.
+        // An enabled action cannot be rebound. No binding changes here (input reaches the actions by
+        // name): the next button pressed completes the operation.
         public static RebindingOperation PerformInteractiveRebinding(this InputAction action, int bindingIndex = -1)
         {
+            if (action.enabled) throw new InvalidOperationException("Cannot rebind action '" + action + "' while it is enabled");
             return new RebindingOperation(action, bindingIndex);
         }
 
@@ -285,6 +299,8 @@ namespace UnityEngine.InputSystem
             internal readonly List<string> excludedPaths = new List<string>();
             internal float matchWait;
             internal bool started;
+            Action<RebindingOperation> onComplete;
+            IDisposable listening;
 
             internal RebindingOperation(InputAction action, int bindingIndex)
             {
@@ -304,10 +320,34 @@ namespace UnityEngine.InputSystem
                 return this;
             }
 
+            public RebindingOperation OnComplete(Action<RebindingOperation> callback)
+            {
+                onComplete = callback;
+                return this;
+            }
+
+            // Nothing here cancels an operation.
+            public RebindingOperation OnCancel(Action<RebindingOperation> callback)
+            {
+                return this;
+            }
+
             public RebindingOperation Start()
             {
                 started = true;
+                listening = InputSystem.onAnyButtonPress.Call(_ =>
+                {
+                    listening.Dispose();
+                    onComplete?.Invoke(this);
+                });
                 return this;
+            }
+
+            public void Dispose()
+            {
+                listening?.Dispose();
+                listening = null;
+                started = false;
             }
         }
     }
