@@ -73,6 +73,7 @@ public class Attack : PlayerAbility
     {
         base.Destroy();
         PlayerController.Instance.RemoveCallback(ct, PlayerController.ActionType.done, "dodge", Cancel);
+        if (activeSword is not null) pRef.OnChangeHitstop -= activeSword.SetActionListTimeScalar;
     }
 
     /// <summary>
@@ -159,12 +160,13 @@ public class Attack : PlayerAbility
 
         DamageSword sword = DamageSword.GenerateDamageSword(d, attackPos, duration, LayerMask.NameToLayer("PlayerHit"), true);
 
+        // The last swing's sword lets go of hitstop before this one takes it.
+        if (activeSword is not null) pRef.OnChangeHitstop -= activeSword.SetActionListTimeScalar;
         activeSword = sword;
 
         sword.parent.transform.localRotation = Quaternion.identity;
 
-        // Ties the sword's tween speed to hitstop. Nothing shown unsubscribes this handler, so it
-        // stays attached after the sword is destroyed.
+        // Ties the sword's tween speed to hitstop until the next swing or Destroy lets go of it.
         pRef.OnChangeHitstop += sword.SetActionListTimeScalar;
 
         //slash 1
@@ -239,6 +241,7 @@ public class Attack : PlayerAbility
 
         DamageSword sword = DamageSword.GenerateDamageSword(d, attackPos, duration, LayerMask.NameToLayer("PlayerHit"), false);
 
+        if (activeSword is not null) pRef.OnChangeHitstop -= activeSword.SetActionListTimeScalar;
         activeSword = sword;
 
         pRef.OnChangeHitstop += sword.SetActionListTimeScalar;
@@ -260,9 +263,8 @@ public class Attack : PlayerAbility
         else
         {
             sword.ActionList.Add(new ActionSystem.RotateNoLerp(new Vector3(0f, 120f, 0f), new Vector3(0f, 90f, 0f), attackPos.gameObject, duration * 0.2f, 0f, ActionSystem.ActionGroup.KrillAbility, false, Easing.EaseType.Sigmoid));
-            // Both rotations start at 0, so this 570° sweep, from 120 to -450, overlaps the
-            // 0.2-long wind-up.
-            sword.ActionList.Add(new ActionSystem.RotateNoLerp(new Vector3(0f, -450f, 0f), new Vector3(0f, 120f, 0f), attackPos.gameObject, duration * 0.8f, 0f, ActionSystem.ActionGroup.KrillAbility, false, Easing.EaseType.Sigmoid));
+            // This 570° sweep, from 120 to -450, starts when the 0.2-long wind-up ends.
+            sword.ActionList.Add(new ActionSystem.RotateNoLerp(new Vector3(0f, -450f, 0f), new Vector3(0f, 120f, 0f), attackPos.gameObject, duration * 0.8f, duration * 0.2f, ActionSystem.ActionGroup.KrillAbility, false, Easing.EaseType.Sigmoid));
             pRef.actionList.Add(new ActionSystem.Knockback(pRef.gameObject, 2f, 0f, pRef.transform.forward, 0.4f, duration * 0.2f, ActionSystem.ActionGroup.KrillAbility, false, Easing.EaseType.Linear, true));
             pRef.ApplyAttackSlow(duration);
         }

@@ -56,6 +56,12 @@ public class CombatRatingReport : MonoBehaviour
         Encounter.OnAnyEncounterEndEvents.AddListener(UpdateReport);
     }
 
+    void OnDestroy()
+    {
+        // The event is static, so a report gone with its scene must leave it.
+        Encounter.OnAnyEncounterEndEvents?.RemoveListener(UpdateReport);
+    }
+
     public void UpdateReport()
     {
         // The clamp stops a -1 index from going out of range, so no rank shows the first texture.

@@ -86,15 +86,16 @@ public class ComboManager : MonoBehaviour
         score += scoreDelta;
         decayDelayLeft = decayDelayTimer;
 
-        // Advances at most one rank per gain. At the top rank, a gain past the cap clamps the
-        // score to the cap and reports only the part that fit.
+        // Advances a rank for each threshold passed. A gain past the cap clamps the score to the
+        // cap and reports only the part that fit.
         if (score > scoreThresholds[scoreIndex + 1])
         {
             if (scoreIndex < numScoreLevels - 1)
             {
-                scoreIndex++;
+                while (scoreIndex < numScoreLevels - 1 && score > scoreThresholds[scoreIndex + 1]) scoreIndex++;
+                score = Mathf.Min(score, scoreThresholds[numScoreLevels]);
 
-                comboBar.OnScoreChange(scoreDelta);
+                comboBar.OnScoreChange(score - oldScore);
                 AudioManager.Instance.PlayComboStageUp(scoreIndex);
                 
             } else
@@ -116,7 +117,7 @@ public class ComboManager : MonoBehaviour
         comboBar.OnScoreChange(-scoreDelta);
 
         //regress score
-        if (scoreIndex >= 0 && score < scoreThresholds[scoreIndex])
+        while (scoreIndex >= 0 && score < scoreThresholds[scoreIndex])
         {
             scoreIndex--;
         }

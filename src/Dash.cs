@@ -123,11 +123,11 @@ public class Dash : PlayerAbility
             // Cooldown keeps counting below zero, which does no harm since only > 0 blocks a dash.
             cooldown -= Time.deltaTime;
             //invokes an event when the speed changes
-        if (speed != oldSpeed)
+        if (easedSpeed != oldSpeed)
         {
-            SpeedChangeEvent?.Invoke(speed);
+            SpeedChangeEvent?.Invoke(easedSpeed);
         }
-        oldSpeed = speed;
+        oldSpeed = easedSpeed;
     }
 
     public void StunEnemy(DamageData data)

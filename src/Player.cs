@@ -717,7 +717,8 @@ public class Player : MonoBehaviour, IHittable
 		}
 
 		// Make combo levels change correctly during mode swap
-		comboBar.SetTextValue();
+		if (comboBar)
+			comboBar.SetTextValue();
 	}
 
 	void Sass(InputAction.CallbackContext c)
@@ -785,7 +786,7 @@ public class Player : MonoBehaviour, IHittable
 		}
 		if (health <= 0)
 			OnDeath();
-		else
+		else if (healthDelta < 0f)
 		{
 			if (mode == PlayerController.ControlType.Swarm)
 				pAudio.PlaySwarmDamage();

@@ -134,9 +134,14 @@ public class PlayerController : MonoBehaviour
         foreach (InputActionMap map in maps)
         {
             InputAction act = map.FindAction(action, true);
+            // An enabled action cannot be rebound, so it is off until the rebinding ends, then on
+            // again if it was on, and the operation is disposed.
+            bool wasEnabled = act.enabled;
+            act.Disable();
+            System.Action<InputActionRebindingExtensions.RebindingOperation> end = op => { if (wasEnabled) act.Enable(); op.Dispose(); };
             // Mouse controls are ignored, and after a match it waits 0.1 s for another before
             // binding.
-            act.PerformInteractiveRebinding().WithControlsExcluding("Mouse").OnMatchWaitForAnother(0.1f).Start();
+            act.PerformInteractiveRebinding().WithControlsExcluding("Mouse").OnMatchWaitForAnother(0.1f).OnComplete(end).OnCancel(end).Start();
         }
     }
 
@@ -410,7 +415,12 @@ public class PlayerController : MonoBehaviour
             float newTime = disabledActions[i].Item2 - Time.deltaTime;
             if (newTime <= 0.0f)
             {
-                disabledActions[i].Item1.Enable();
+                // An action whose map was switched off meanwhile stays off; enabling its map
+                // turns it on again.
+                if (disabledActions[i].Item1.actionMap.enabled)
+                {
+                    disabledActions[i].Item1.Enable();
+                }
                 // Stepping i back keeps the entry that slides into this slot from being skipped.
                 disabledActions.RemoveAt(i--);
             }

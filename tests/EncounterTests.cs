@@ -136,6 +136,18 @@ public class EncounterTests
     }
 
     [Fact]
+    public void ALossPastSeveralThresholdsDropsTheRankAsFarAsTheScore()
+    {
+        Player player = Level();
+        ComboManager combo = player.GetComponent<ComboManager>();
+        foreach (float gain in new[] { 6f, 10f, 15f }) combo.IncreaseScore(gain);
+        Assert.Equal(2, combo.scoreIndex);
+        combo.DecreaseScore(28f);
+        Assert.Equal(-1, combo.scoreIndex);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void TheReportShowsRankDamageTimeEncounterAndKrill()
     {
         Player player = Level();
@@ -148,6 +160,26 @@ public class EncounterTests
         Assert.Equal("The Kelp Ring", Text("Encounter Name"));
         Assert.Contains(Text("Best Krill"), new[] { "Krillbert", "Sir Krillsalot", "Krillian", "Lil' Shrimpy" });
         Assert.Equal(GameObject.Find("Report End Position").transform.position, GameObject.Find("Report Body").transform.position);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void AReportGoneWithItsLevelIsNotWrittenByTheNextEncounterEnd()
+    {
+        Level();
+        TMP_Text oldRating = GameObject.Find("Combo Rating").GetComponent<TMP_Text>();
+        string before = oldRating.text;
+        Play.Wait(2f);
+        Play.Do("pause");
+        Play.Do("click Main Menu");
+        Play.Wait(4f);
+        Play.Do("click Play");
+        Play.Wait(3.5f);
+        Object.Destroy(GameObject.Find("Basic Enemy"));
+        Clear(Enter(Play.Find<Player>()));
+        Play.Wait(1f);
+        Assert.Equal("BAD", Text("Combo Rating"));
+        Assert.Equal(before, oldRating.text);
         Assert.Empty(EngineHost.Errors);
     }
 

@@ -50,6 +50,38 @@ public class InputControllerTests
     }
 
     [Fact]
+    public void ATimedDisableRunningOutInAnotherModeLeavesTheActionOff()
+    {
+        PlayerController pc = Fresh();
+        pc.SetActiveControlMode(ControlType.Solo);
+        int scissors = 0;
+        pc.AddCallback(ControlType.Solo, ActionType.done, "c_scissors", _ => scissors++);
+        pc.DisableControl(ControlType.Solo, "c_scissors", 0.2f);
+        pc.SetActiveControlMode(ControlType.Swarm);
+        for (int i = 0; i < 20; i++) EngineHost.Step(1 / 60f);
+        Tap("c_scissors");
+        Assert.Equal(0, scissors);
+        pc.SetActiveControlMode(ControlType.Solo);
+        Tap("c_scissors");
+        Assert.Equal(1, scissors);
+    }
+
+    [Fact]
+    public void RemappingALiveActionTakesTheNextPressThenActsAgain()
+    {
+        PlayerController pc = Fresh();
+        pc.SetActiveControlMode(ControlType.Solo);
+        int attacks = 0;
+        pc.AddCallback(ControlType.Solo, ActionType.done, "attack", _ => attacks++);
+        pc.RemapControl(ControlType.Solo, "attack");
+        Tap("attack");
+        Assert.Equal(0, attacks);
+        Tap("attack");
+        Assert.Equal(1, attacks);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void SwapGameControlModeSwitchesTheMaps()
     {
         PlayerController pc = Fresh();

@@ -105,6 +105,21 @@ public class PlayerTests
     }
 
     [Fact]
+    public void OnlyTheLastSwingsSwordFollowsThePlayersHitstop()
+    {
+        Player player = Alone();
+        Play.Do("attack");
+        Play.Wait(0.6f);
+        int handlers = player.OnChangeHitstop.GetInvocationList().Length;
+        for (int i = 0; i < 4; i++)
+        {
+            Play.Do("attack");
+            Play.Wait(0.6f);
+        }
+        Assert.Equal(handlers, player.OnChangeHitstop.GetInvocationList().Length);
+    }
+
+    [Fact]
     public void TheKrillGaugeStartsAtThePlayersKrill()
     {
         Player player = Alone();
