@@ -298,7 +298,6 @@ namespace UnityEngine.InputSystem
             internal readonly int bindingIndex;
             internal readonly List<string> excludedPaths = new List<string>();
             internal float matchWait;
-            internal bool started;
             Action<RebindingOperation> onComplete;
             IDisposable listening;
 
@@ -334,7 +333,6 @@ namespace UnityEngine.InputSystem
 
             public RebindingOperation Start()
             {
-                started = true;
                 listening = InputSystem.onAnyButtonPress.Call(_ =>
                 {
                     listening.Dispose();
@@ -347,7 +345,6 @@ namespace UnityEngine.InputSystem
             {
                 listening?.Dispose();
                 listening = null;
-                started = false;
             }
         }
     }

@@ -19,8 +19,9 @@ namespace AI.Boids
             foreach (Transform child in transform)
             {
                 // A child without a KrillSinger (a plain helper object) is skipped.
-                if (child.transform.GetComponent<KrillSinger>() != null)
-                    mSingers.Add(child.transform.GetComponent<KrillSinger>());
+                KrillSinger singer = child.transform.GetComponent<KrillSinger>();
+                if (singer != null)
+                    mSingers.Add(singer);
             }
         }
 
