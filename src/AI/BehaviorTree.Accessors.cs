@@ -12,7 +12,7 @@ namespace AI
 
         public TreeNode GetRoot()
         {
-            return root; ;
+            return root;
         }
 
         public override string ToString()

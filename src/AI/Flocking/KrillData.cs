@@ -21,5 +21,5 @@ namespace AI.Flocking
                 return (sizeof(float) * 16) + (sizeof(int) * 1);
             }
         }
-    };
+    }
 }
