@@ -87,7 +87,7 @@ public class BasicEnemy : Enemy
             ChangeColor attackStart = new ChangeColor(MasterAI.EnemyWarnHardColor, Color.white, 0.75f, 0.75f,
                 SetLungeWarnColor, 0.01f, anticipationTime, ActionGroup.AttackAnimation, false, Easing.EaseType.Sin);
             MakeDamageBox damageBox = new MakeDamageBox(enemyModel.gameObject, attackSpeed, data, attackCenter, attackSize,
-               (LayerMask)LayerMask.NameToLayer("EnemyHit"), 0, ActionGroup.AttackAnimation, false, Easing.EaseType.Linear);
+               LayerMask.NameToLayer("EnemyHit"), 0, ActionGroup.AttackAnimation, false, Easing.EaseType.Linear);
             // The forward distance adds attackBackForce to cover the pull back before striking.
             Move moveAction = new Move(transform.forward, attackForce + attackBackForce, new Vector3(1, 0, 1), enemyModel.gameObject, attackSpeed,
                 anticipationTime * 0.2f, ActionGroup.AttackAnimation, true, Easing.EaseType.SquareRoot);
