@@ -59,13 +59,13 @@ namespace AI.Flocking
             MaxForce += Random.Range(-1.0f, 1f);
 
             // Get the initial forward direction of the Boid
-            Vector3 eulers = transform.forward;
+            Vector3 forward = transform.forward;
 
             // Get the initial values of yaw and pitch from the forward direction
             // The range is (-pi, pi)
-            wanderYaw = Mathf.Atan2(eulers.x, eulers.z);
+            wanderYaw = Mathf.Atan2(forward.x, forward.z);
             // Pitch is the forward vector's elevation above the horizontal plane.
-            wanderPitch = Mathf.Atan2(eulers.y, new Vector3(eulers.x, 0f, eulers.z).magnitude);
+            wanderPitch = Mathf.Atan2(forward.y, new Vector3(forward.x, 0f, forward.z).magnitude);
         }
 
         void Update()
