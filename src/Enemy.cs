@@ -25,7 +25,7 @@ public abstract class Enemy : AIAgent, IHittable
     /// </summary>
     public float health;
     public float maxHealth;
-    protected float deathFadeRate = 2f;
+    protected float deathFadeTime = 2f;
     protected GameObject player;
     #endregion
     #region Attacks
@@ -89,7 +89,7 @@ public abstract class Enemy : AIAgent, IHittable
     #region Death Variables
     [Header("Death Variables")]
     protected bool isDead = false;
-    float fadeRate;
+    float deathTimer;
     #endregion
     #region Knockdown Variables
     /// <summary>
@@ -198,11 +198,11 @@ public abstract class Enemy : AIAgent, IHittable
 
     public virtual void DeadUpdate()
     {
-        if (fadeRate > 0f)
+        if (deathTimer > 0f)
         {
             // The death timer counts down in the agent's time step, so hitstop or a scaled step
             // stretches the fade before Destroy.
-            fadeRate -= GetTimeStep();
+            deathTimer -= GetTimeStep();
         } else
         {
             Destroy(gameObject);
@@ -342,13 +342,13 @@ public abstract class Enemy : AIAgent, IHittable
         // Listeners run before isDead is set, so they still see this enemy as alive.
         onDeathAction?.Invoke(this);
         isDead = true;
-        fadeRate = deathFadeRate;
+        deathTimer = deathFadeTime;
         actionList.Clear();
         // With the default fade of 2, total is 1: the body fades over 0.95 seconds after a 0.5
         // second delay, and the rise starts at 0.6 seconds and lasts 1.4.
-        float total = deathFadeRate * 0.5f;
+        float total = deathFadeTime * 0.5f;
 
-        actionList.Add(new ActionSystem.ShiftColor(Color.clear, 0f, enemyMaterial, deathFadeRate * 0.475f,
+        actionList.Add(new ActionSystem.ShiftColor(Color.clear, 0f, enemyMaterial, deathFadeTime * 0.475f,
             total / 2, ActionSystem.ActionGroup.NoGroup));
 
         var renders = enemyModel.GetComponentInChildren<MeshRenderer>();
@@ -374,12 +374,12 @@ public abstract class Enemy : AIAgent, IHittable
                 if (mat != enemyMaterial)
                     if (mat == eyeMaterial)
                     {
-                        actionList.Add(new ActionSystem.ShiftColor(Color.clear, 0f, mat, deathFadeRate * 0.2375f,
+                        actionList.Add(new ActionSystem.ShiftColor(Color.clear, 0f, mat, deathFadeTime * 0.2375f,
                             total / 20, ActionSystem.ActionGroup.NoGroup));
                     }
                     else
                     {
-                        actionList.Add(new ActionSystem.ShiftColor(Color.clear, 0f, mat, deathFadeRate * 0.11875f,
+                        actionList.Add(new ActionSystem.ShiftColor(Color.clear, 0f, mat, deathFadeTime * 0.11875f,
                             total / 20, ActionSystem.ActionGroup.NoGroup));
                     }
             }
@@ -387,11 +387,11 @@ public abstract class Enemy : AIAgent, IHittable
 
 
 
-        actionList.Add(new ActionSystem.Move(transform.position + new Vector3(0f, MasterAI.EnemyDeathHeight, 0f), gameObject, deathFadeRate * 0.7f,
-            deathFadeRate * 0.3f, ActionSystem.ActionGroup.NoGroup));
+        actionList.Add(new ActionSystem.Move(transform.position + new Vector3(0f, MasterAI.EnemyDeathHeight, 0f), gameObject, deathFadeTime * 0.7f,
+            deathFadeTime * 0.3f, ActionSystem.ActionGroup.NoGroup));
 
         actionList.Add(new ActionSystem.Rotate(new Vector3(0f, 0f, 179f), transform.eulerAngles,
-            gameObject, deathFadeRate * 0.5f, 0f, ActionSystem.ActionGroup.NoGroup));
+            gameObject, deathFadeTime * 0.5f, 0f, ActionSystem.ActionGroup.NoGroup));
 
         // Pushes the corpse away from the attacker at 10 units per second; with no sender it keeps
         // its current velocity.
