@@ -27,7 +27,7 @@ public class EnemyHealthBar : MonoBehaviour
     public bool isInWorld = true;
 
     // UPDATING HEALTH BAR
-    public void UpdateHealthBar(float curr, float max, float active)
+    public void UpdateHealthBar(float curr, float max, float showTime)
     {
         // Zero is read as never updated, so the first hit starts the loss highlight full; a bar
         // already emptied would also take this path.
@@ -50,7 +50,7 @@ public class EnemyHealthBar : MonoBehaviour
             actionList.Clear();
             actionList.Add(new ActionSystem.FillImage(curr / max, lossHighlight, 0.3f, 0.2f, ActionSystem.ActionGroup.NoGroup));
 
-            timer = active;
+            timer = showTime;
             // At zero health the bar destroys itself, so later calls on this reference see a
             // destroyed object.
             if (slide.fillAmount == 0)
