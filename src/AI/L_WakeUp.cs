@@ -7,7 +7,7 @@ namespace AI
     /// </summary>
     public class L_WakeUp : LeafNode
     {
-        private Enemy target;
+        private Enemy enemy;
 
         public override string Name { get { return "Wake Up"; } }
 
@@ -21,14 +21,14 @@ namespace AI
         {
             base.Start();
 
-            // If MyAgent is not an Enemy, target is null and Update throws.
-            target = tree.MyAgent as Enemy;
+            // If MyAgent is not an Enemy, enemy is null and Update throws.
+            enemy = tree.MyAgent as Enemy;
         }
 
         public override NodeState Update(float dt)
         {
             // The value is discarded; the property is read only for whatever its getter does.
-            _ = target.IsKnockdownReady;
+            _ = enemy.IsKnockdownReady;
 
             return NodeState.Working;
         }
