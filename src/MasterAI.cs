@@ -93,7 +93,7 @@ public class MasterAI : MonoBehaviour
     /// </summary>
     private static void CreateSingleton()
     {
-        Instantiate<MasterAI>(Resources.Load<MasterAI>("MasterAI_Prefab")).GetComponent<MasterAI>().Init();
+        Instantiate<MasterAI>(Resources.Load<MasterAI>("MasterAI_Prefab")).Init();
     }
     /// <summary>
     /// Runs at most once per instance; a second instance logs an error and never becomes the
