@@ -39,7 +39,6 @@ namespace ActionSystem {
             if (target == null) { return true; }
             Vector3 currentEuler = start + (end - start) * PercentDone;
             target.transform.localRotation = Quaternion.Euler(currentEuler.x, currentEuler.y, currentEuler.z);
-            var t = IsDone;
             return IsDone;
         }
     }
