@@ -48,15 +48,15 @@ namespace ActionSystem
         {
             // Eased alpha between the two ends, e.g. start 1, end 0, linear, a quarter through
             // gives 0.75.
-            float percent = Easing.Interpolate(easing, UnscaledPercentDone, m_startAlpha, m_endAlpha);
+            float alpha = Easing.Interpolate(easing, UnscaledPercentDone, m_startAlpha, m_endAlpha);
             if (cFade == null)
             {
                 // Only alpha changes; the RGB values are kept from the renderer's current colour.
-                sFade.color = new Color(sFade.color.r, sFade.color.g, sFade.color.b, percent);
+                sFade.color = new Color(sFade.color.r, sFade.color.g, sFade.color.b, alpha);
             }
             else
             {
-                cFade.alpha = percent;
+                cFade.alpha = alpha;
             }
 
             return PercentDone >= 1.0f;

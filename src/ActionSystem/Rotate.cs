@@ -50,9 +50,9 @@ namespace ActionSystem {
         /// </summary>
         public override void Merge(Action other) {
             base.Merge(other);
-            var oldR = ((Rotate) other);
+            var otherRotate = (Rotate) other;
             startEuler = target.transform.localEulerAngles;
-            rotEuler = oldR.rotEuler;
+            rotEuler = otherRotate.rotEuler;
         }
     }
 }

@@ -17,8 +17,8 @@ namespace ActionSystem {
         /// </summary>
         public override void Start() {
             base.Start();
-            float radiansPerSecond = rotPerSecond * duration;
-            degrees = radiansPerSecond * 360;
+            float rotations = rotPerSecond * duration;
+            degrees = rotations * 360;
         }
 
         public override bool Execute(float dt) {
