@@ -12,18 +12,18 @@ namespace ActionSystem {
 
         bool useCurrentScale = true;
 
-        public Scale(Vector3 targetPos, GameObject target, float dur, float delay = 0, ActionGroup group = ActionGroup.NoGroup, bool isBlock = true, EaseType easeType = EaseType.Linear)
+        public Scale(Vector3 endScale, GameObject target, float dur, float delay = 0, ActionGroup group = ActionGroup.NoGroup, bool isBlock = true, EaseType easeType = EaseType.Linear)
         : base(dur, delay, group, isBlock, easeType, target) {
-            targetScale = targetPos;
+            targetScale = endScale;
             this.target = target;
             useCurrentScale = true;
         }
 
-        public Scale(Vector3 targetPos, Vector3 startPos, GameObject target, float dur, float delay, ActionGroup group, bool isBlock, EaseType easeType)
+        public Scale(Vector3 endScale, Vector3 startScale, GameObject target, float dur, float delay, ActionGroup group, bool isBlock, EaseType easeType)
         : base(dur, delay, group, isBlock, easeType, target) {
-            targetScale = targetPos;
+            targetScale = endScale;
             this.target = target;
-            startingScale = startPos;
+            startingScale = startScale;
             useCurrentScale = false;
         }
 

@@ -122,11 +122,11 @@ namespace ActionSystem
         float size;
         float speed;
 
-        public ScreenWave(Vector3 screenPosition, float size, float speed, float dur, float del = 0, ActionGroup group = ActionGroup.NoGroup, bool isBlocking = false, Easing.EaseType easeType = Easing.EaseType.Linear) : base(dur, del, group, isBlocking, easeType)
+        public ScreenWave(Vector3 worldPosition, float size, float speed, float dur, float del = 0, ActionGroup group = ActionGroup.NoGroup, bool isBlocking = false, Easing.EaseType easeType = Easing.EaseType.Linear) : base(dur, del, group, isBlocking, easeType)
         {
             // The world point is turned into a viewport position once, at construction, so the
             // centre does not follow later camera moves.
-            location = Camera.main.WorldToViewportPoint(screenPosition);
+            location = Camera.main.WorldToViewportPoint(worldPosition);
             this.size = size;
             this.speed = speed;
         }
