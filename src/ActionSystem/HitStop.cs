@@ -43,8 +43,8 @@ namespace ActionSystem {
 		public override void Merge(Action other) {
 			base.Merge(other);
 			if (other.GetType() == typeof(HitStop)) {
-				HitStop skOther = (HitStop) other;
-				hitstopWeight = skOther.hitstopWeight;
+				HitStop otherHitStop = (HitStop) other;
+				hitstopWeight = otherHitStop.hitstopWeight;
 			}
 		}
 

@@ -35,9 +35,9 @@ namespace ActionSystem {
 		public override void Merge(Action other) {
 			base.Merge(other);
 			if (other.GetType() == typeof(Slow)) {
-				Slow skOther = (Slow) other;
+				Slow otherSlow = (Slow) other;
 				// A merge keeps the newer weight and leaves the shortened duration as it is.
-				weight = skOther.weight;
+				weight = otherSlow.weight;
 			}
 		}
 
