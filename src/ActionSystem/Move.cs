@@ -135,15 +135,15 @@ namespace ActionSystem
 
 
         //Target to a certain vector location and use the current location of target as start
-        public Move(GameObject targetPos, GameObject target, float dur, float delay = 0.0f, ActionGroup group = ActionGroup.NoGroup, bool isBlock = false, Easing.EaseType easeType = Easing.EaseType.Linear)
+        public Move(GameObject targetObject, GameObject target, float dur, float delay = 0.0f, ActionGroup group = ActionGroup.NoGroup, bool isBlock = false, Easing.EaseType easeType = Easing.EaseType.Linear)
            : base(dur, delay, group, isBlock, easeType, target)
         {
             useCurrentPos = true;
             moveInDir = false;
             // A snapshot only; Start re-reads this object's position, so the move ends where it is
             // at that time.
-            targetGameObject = targetPos;
-            targetPosition = targetPos.transform.position;
+            targetGameObject = targetObject;
+            targetPosition = targetObject.transform.position;
             this.target = target;
         }
 
@@ -199,14 +199,14 @@ namespace ActionSystem
         }
 
         //Target to a certain vector location and use the current location of target as start
-        public Move(GameObject targetPos, GameObject target, Vector3 filter, float dur, float delay = 0.0f, ActionGroup group = ActionGroup.NoGroup, bool isBlock = false, Easing.EaseType easeType = Easing.EaseType.Linear)
+        public Move(GameObject targetObject, GameObject target, Vector3 filter, float dur, float delay = 0.0f, ActionGroup group = ActionGroup.NoGroup, bool isBlock = false, Easing.EaseType easeType = Easing.EaseType.Linear)
           : base(dur, delay, group, isBlock, easeType, target)
         {
             useCurrentPos = true;
             moveInDir = false;
             isFiltering = true;
             // No target position is set here; Start takes it from the object.
-            targetGameObject = targetPos;
+            targetGameObject = targetObject;
             this.target = target;
             this.filter = filter;
         }
