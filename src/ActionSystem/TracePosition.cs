@@ -7,9 +7,9 @@ namespace ActionSystem {
         float lerpSpeed;
         Vector3 offset;
 
-        public TracePosition(GameObject parent, GameObject target, float lerpSpeed, float dur, float delay = 0, ActionGroup group = ActionGroup.NoGroup, bool isBlock = false, EaseType easeType = EaseType.Linear)
+        public TracePosition(GameObject traceTarget, GameObject target, float lerpSpeed, float dur, float delay = 0, ActionGroup group = ActionGroup.NoGroup, bool isBlock = false, EaseType easeType = EaseType.Linear)
         : base(dur, delay, group, isBlock, easeType, target) {
-            this.traceTarget = parent;
+            this.traceTarget = traceTarget;
             this.lerpSpeed = lerpSpeed;
         }
 
