@@ -73,11 +73,11 @@ public class HookshotSpawner:PlayerAbility
         // No enemies, no suicide pods fr
         if (target != null)
 		{
-			GameObject tin = UnityEngine.Object.Instantiate(prefab, pRef.transform.position, pRef.transform.rotation);
+			GameObject spawnedConstruct = UnityEngine.Object.Instantiate(prefab, pRef.transform.position, pRef.transform.rotation);
 			// Krill is deducted only once the construct exists.
 			pRef.OnKrillChange(-krillCost);
-			tin.GetComponent<KrillConstruct>().target = target;
-			return tin;
+			spawnedConstruct.GetComponent<KrillConstruct>().target = target;
+			return spawnedConstruct;
 		}
 		return null;
 	}
