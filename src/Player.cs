@@ -446,7 +446,7 @@ public class Player : MonoBehaviour, IHittable
 	void Update()
 	{
 		// The result is never read; knockback is instead checked where input arrives.
-		var conting = actionList.ContainsType(typeof(ActionSystem.Knockback));
+		var hasKnockback = actionList.ContainsType(typeof(ActionSystem.Knockback));
 		SmoothTurn();
 		UpdateVelocity();
 
