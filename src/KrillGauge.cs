@@ -38,7 +38,7 @@ public class KrillGauge : MonoBehaviour {
 
     #region Color Shifting Gauge
 
-    private Color originalMat; // for converting back from the timer backs to the original color
+    private Color originalColor; // for converting back from the timer backs to the original color
     private bool shiftColors;
     private readonly float shiftTimeMax = 0.25f; // the MAX time for shifting colors
     private int shiftIndex;
@@ -63,7 +63,7 @@ public class KrillGauge : MonoBehaviour {
         maxGaugeSize = 870;
 
         lerpTime = lerpSpeed;
-        originalMat = gaugeSlotFill.GetComponent<Image>().color;
+        originalColor = gaugeSlotFill.GetComponent<Image>().color;
 
         // no shift yet
         shiftColors = false;
@@ -99,13 +99,13 @@ public class KrillGauge : MonoBehaviour {
 
             if (shiftIndex == 0) {
                 // The lerp factor runs 0 to 1 over each 0.25 s leg as shiftTimeLeft counts down.
-                gaugeSlotFill.GetComponent<Image>().color = Color.Lerp(originalMat, new Color32(255, 83, 233, 255), (shiftTimeMax - shiftTimeLeft) / shiftTimeMax);
+                gaugeSlotFill.GetComponent<Image>().color = Color.Lerp(originalColor, new Color32(255, 83, 233, 255), (shiftTimeMax - shiftTimeLeft) / shiftTimeMax);
             } else if (shiftIndex == 1) {
                 gaugeSlotFill.GetComponent<Image>().color = Color.Lerp(new Color32(255, 83, 233, 255), new Color32(84, 105, 255, 255), (shiftTimeMax - shiftTimeLeft) / shiftTimeMax);
             } else if (shiftIndex == 2){
                 gaugeSlotFill.GetComponent<Image>().color = Color.Lerp(new Color32(84, 105, 255, 255), new Color32(83, 255, 116, 255), (shiftTimeMax - shiftTimeLeft) / shiftTimeMax);
             } else {
-                gaugeSlotFill.GetComponent<Image>().color = Color.Lerp(new Color32(83, 255, 116, 255), originalMat, (shiftTimeMax - shiftTimeLeft) / shiftTimeMax);
+                gaugeSlotFill.GetComponent<Image>().color = Color.Lerp(new Color32(83, 255, 116, 255), originalColor, (shiftTimeMax - shiftTimeLeft) / shiftTimeMax);
             }
         }
 
@@ -172,9 +172,9 @@ public class KrillGauge : MonoBehaviour {
     /// </summary>
     /// <param name="percentage"> the percentage of krill remaining in the gauge </param>
     private void SetGaugeFillMask(float percentage) {
-        float radius = maxGaugeSize * percentage;
+        float fillWidth = maxGaugeSize * percentage;
         Vector4 rmPadding = gaugeFillMask.padding;
-        rmPadding.z = maxGaugeSize - radius;
+        rmPadding.z = maxGaugeSize - fillWidth;
 
         gaugeFillMask.padding = rmPadding;
     }
