@@ -593,15 +593,15 @@ public class Player : MonoBehaviour, IHittable
 
 		// With no input, the player keeps coasting along the last direction while curSpeed
 		// decelerates to 0, at twice the acceleration by default.
-		Vector3 useMoveMag = sqrMoveMag != 0 ? moveDir : lastMovementDirection;
+		Vector3 useMoveDir = sqrMoveMag != 0 ? moveDir : lastMovementDirection;
 
 		curSpeed = Mathf.Clamp(curSpeed, 0, maxSpeed);
 		// During attack slow, velocity is cut to 20 percent. The same factor is used in
 		// HandleMovementChange and LastMovementChange.
 		if (attackSlowLeft > 0)
-			rb.velocity = useMoveMag.normalized * curSpeed * 0.2f;
+			rb.velocity = useMoveDir.normalized * curSpeed * 0.2f;
 		else
-			rb.velocity = useMoveMag.normalized * curSpeed;
+			rb.velocity = useMoveDir.normalized * curSpeed;
 	}
 
 	void HandleMovementChange(InputAction.CallbackContext c)
@@ -1211,7 +1211,7 @@ public class Player : MonoBehaviour, IHittable
 		return nearestEnemy;
 	}
 
-	public void ForceSwarmReturn(List<Enemy> dumb)
+	public void ForceSwarmReturn(List<Enemy> enemies)
 	{
 	}
 
