@@ -156,10 +156,10 @@ public class Encounter : MonoBehaviour
 
         for(int i = 0; i < waves[waveIndex].encounterEnemies.Count; i++)
         {
-            Transform ses = GetOpenSpawnPosition();
-            if(ses != null)
+            Transform spawnPosition = GetOpenSpawnPosition();
+            if(spawnPosition != null)
             {
-                encounterEnemies.Add(SpawnEnemy(waves[waveIndex].encounterEnemies[i], ses));
+                encounterEnemies.Add(SpawnEnemy(waves[waveIndex].encounterEnemies[i], spawnPosition));
                 // Uses the list index i, which matches the new enemy only when the list started
                 // empty and no earlier enemy was queued.
                 encounterEnemies[i].name += i;
@@ -204,10 +204,10 @@ public class Encounter : MonoBehaviour
             // At most one queued enemy spawns per frame.
             if (waveQueue.Count > 0)
             {
-                Transform ses = GetOpenSpawnPosition();
-                if (ses != null)
+                Transform spawnPosition = GetOpenSpawnPosition();
+                if (spawnPosition != null)
                 {
-                    encounterEnemies.Add(SpawnEnemy(waveQueue.Dequeue(), ses));
+                    encounterEnemies.Add(SpawnEnemy(waveQueue.Dequeue(), spawnPosition));
                     OnLateSpawnEvents.Invoke();
                 }
             }
