@@ -249,7 +249,7 @@ public class OptVoxelize : MonoBehaviour
         List<Vector3> points = new List<Vector3>();
         // Even sampling: 100 voxels with a count of 10 gives an interval of 10.0, so indices 0,
         // 10, ..., 90 are used.
-        float interval = (float)voxels.Count / (float)count;
+        float interval = (float)voxels.Count / count;
 
         for(int i = 0; i < count; i++)
         {

@@ -230,7 +230,7 @@ public class VoxelMesh : ScriptableObject
         List<Vector3> points = new List<Vector3>();
         // For example, 50 voxels with a count of 20 gives an interval of 2.5, so indices 0, 2, 5,
         // 7 and so on are used.
-        float interval = (float)voxels.Count / (float)count;
+        float interval = (float)voxels.Count / count;
 
         for (int i = 0;i<count;i++)
         {
