@@ -21,7 +21,7 @@ public class SceneGroup : ScriptableObject
         {
             // Each group scene is loaded additively on top of the master scene; the returned
             // operation is not awaited, so these loads finish in later frames.
-            var loadOp=SceneManager.LoadSceneAsync(path, LoadSceneMode.Additive);
+            SceneManager.LoadSceneAsync(path, LoadSceneMode.Additive);
         }
     }
 }
