@@ -29,7 +29,7 @@ public class CutScenes : MonoBehaviour
     }
     private GameObject UIBlock;
     private GameObject playerGO;
-    private BoidManager krillsGO;
+    private BoidManager boidManager;
     private Animator ani;
     private bool thisIsPlaying;
     private bool played;
@@ -45,7 +45,7 @@ public class CutScenes : MonoBehaviour
         mainVC = Camera.main.transform.parent.GetComponentInChildren<CinemachineVirtualCamera>();
         audioSource = gameObject.GetComponent<AudioSource>();
         playerGO = GameObject.Find("krill_model_new");
-        krillsGO = GameObject.Find("Kroid Spawner").GetComponent<BoidManager>();
+        boidManager = GameObject.Find("Kroid Spawner").GetComponent<BoidManager>();
         UIBlock = CutSceneUI.Instance.uiBlock;
         cutsceneUI = CutSceneUI.Instance;
         ani = GetComponent<Animator>();
@@ -65,9 +65,9 @@ public class CutScenes : MonoBehaviour
                 Time.timeScale = 1.0f;
                 if (UIBlock)
                     UIBlock.SetActive(true);
-                if (playerGO && krillsGO) {
+                if (playerGO && boidManager) {
                     playerGO.SetActive(true);
-                    krillsGO.SetBoidVisibility(true);
+                    boidManager.SetBoidVisibility(true);
                 }
                 pauseSystem.SetPauseCutscene(false);
                 thisIsPlaying = false;
@@ -145,9 +145,9 @@ public class CutScenes : MonoBehaviour
 
     public void PlayHUDOff()
     {
-        if (playerGO && krillsGO) {
+        if (playerGO && boidManager) {
             playerGO.SetActive(false);
-            krillsGO.SetBoidVisibility(false);
+            boidManager.SetBoidVisibility(false);
         }
         if (UIBlock)
             UIBlock.SetActive(false);
